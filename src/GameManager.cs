@@ -561,8 +561,8 @@ public class GameManager : GameManagerBase
                       )
                 );
 
-                // The button's old listeners are cleared on every page switch, and no new listener
-                // is added in this class.
+                // The button's old listeners are cleared on every page switch; the load callback
+                // adds the new page's listener.
                 RemoveManualAudioButtonListener(soundAudioBtn);
 
                 if (!popupWindowRemoveableABDic.ContainsKey(abName))
@@ -716,6 +716,8 @@ public class GameManager : GameManagerBase
         popUpWindowAudio.PreferAudio(ac);
         popUpWindowAudio.PlayAsyncAudio(ac);
 
+        soundBtn.SetActive(true);
+        soundBtn.GetComponent<Button>().onClick.AddListener(delegate { OnManualAudioButtonClick(soundBtn, ac); });
         SoundBtnManager(true);
     }
 

@@ -520,6 +520,8 @@ public class GameManagerEarthMoon : GameManagerBase
         popUpWindowAudio.PreferAudio(ac);
         popUpWindowAudio.PlayAsyncAudio(ac);
 
+        soundBtn.SetActive(true);
+        soundBtn.GetComponent<Button>().onClick.AddListener(delegate { OnManualAudioButtonClick(ac); });
         SoundBtnManager(true);
     }
 
