@@ -353,8 +353,8 @@ public static class Scenes
         GameObject animation = Img(name, panel, false);
         EarthDataPath data = animation.AddComponent<EarthDataPath>();
         data.signAudioPath = "";
-        data.descriptionPath.Add("Assets/ARGlobe/EarthMoon/Resources/text/" + body + "_phase.txt");
-        data.audioPath.Add("Assets/ARGlobe/EarthMoon/Resources/audio/" + body + "_phase.mp3");
+        data.descriptionPath.Add("Assets/ARGlobe/Data/EarthMoon/Text/" + body + ".txt");
+        data.audioPath.Add("Assets/ARGlobe/Data/EarthMoon/Audio/" + body + ".mp3");
     }
 
     static void RegisterResources()
