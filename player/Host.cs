@@ -51,8 +51,8 @@ public static class Host
             case "frames": EngineHost.Frames(int.Parse(a[1])); return true;
             case "wait": EngineHost.Wait(F(a[1])); return true;
             case "click":
-                GameObject target = EngineHost.FindAny(rest);
-                if (target != null && target.activeInHierarchy) EngineHost.Click(target);
+                GameObject target = GameObject.Find(rest);
+                if (target != null) EngineHost.Click(target);
                 else GUI.ClickButton(rest);
                 break;
             case "down": EngineHost.PointerDown(Find(rest)); break;
@@ -98,7 +98,8 @@ public static class Host
 
     static GameObject Find(string name)
     {
-        GameObject go = EngineHost.FindAny(name);
+        // Active objects first, as several panels reuse names such as Button_Back.
+        GameObject go = GameObject.Find(name) ?? EngineHost.FindAny(name);
         if (go == null) throw new ArgumentException("no object named " + name);
         return go;
     }

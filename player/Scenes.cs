@@ -94,10 +94,7 @@ public static class Scenes
 
     static AudioClip Clip(string name, float length)
     {
-        AudioClip clip = new AudioClip();
-        clip.name = name;
-        clip.length = length;
-        return clip;
+        return AudioClip.Create(name, (int)(length * 44100), 1, 44100, false);
     }
 
     static void Common(GameObject camera)
@@ -111,8 +108,8 @@ public static class Scenes
         source.loop = true;
         bgm.AddComponent<BgmManager>();
         LanguageManager lm = Go("LanguageManager").AddComponent<LanguageManager>();
-        lm.country_mat1 = new Material(new Shader()) { name = "country_mat1" };
-        lm.country_mat2 = new Material(new Shader()) { name = "country_mat2" };
+        lm.country_mat1 = new Material(Shader.Find("Standard")) { name = "country_mat1" };
+        lm.country_mat2 = new Material(Shader.Find("Standard")) { name = "country_mat2" };
     }
 
     // ---------- scenes ----------
@@ -336,7 +333,7 @@ public static class Scenes
         game.starsParticle = stars;
         GameManagerEarthMoon earthMoon = managers.GetComponent<GameManagerEarthMoon>();
         earthMoon.earthMoonBtn = earthMoonBtn;
-        earthMoon.lightshader = new Shader();
+        earthMoon.lightshader = Shader.Find("Standard");
     }
 
     static void TextScrollView(GameObject panel)

@@ -1,0 +1,96 @@
+// Stand-in for Unity's Application, RuntimePlatform, NetworkReachability, Screen and SystemInfo (UnityEngine): host-settable platform, version, folders and network state; OpenURL and Quit recorded.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
+    public static class Application
+    {
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
+        public static string version { get; set; } = "1.0";
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static readonly List<string> OpenedUrls = new List<string>();
+        public static bool QuitRequested { get; set; }
+
+        static string persistent = Path.Combine(Path.GetTempPath(), "unity-persistent");
+        public static string persistentDataPath
+        {
+            get { Directory.CreateDirectory(persistent); return persistent; }
+            set { persistent = Path.GetFullPath(value).TrimEnd('/', '\\'); }
+        }
+
+        static string streaming;
+        public static string streamingAssetsPath
+        {
+            get
+            {
+                if (streaming != null) return streaming;
+                List<string> bases = new List<string> { Directory.GetCurrentDirectory(), AppContext.BaseDirectory };
+                foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+                    if (!a.IsDynamic && !string.IsNullOrEmpty(a.Location)) bases.Add(Path.GetDirectoryName(a.Location));
+                foreach (string b in bases)
+                {
+                    string candidate = Path.Combine(b, "Assets", "StreamingAssets");
+                    if (Directory.Exists(candidate)) return streaming = Path.GetFullPath(candidate).Replace('\\', '/');
+                }
+                return Path.Combine(Directory.GetCurrentDirectory(), "Assets", "StreamingAssets").Replace('\\', '/');
+            }
+        }
+
+        static Application()
+        {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+        }
+
+        public static void OpenURL(string url)
+        {
+            OpenedUrls.Add(url);
+            Debug.Log("Application.OpenURL: " + url);
+        }
+
+        public static void Quit()
+        {
+            QuitRequested = true;
+            Debug.Log("Application.Quit");
+        }
+
+        /// <summary>Host side (EngineHost.Reset): a fresh app state on the given persistent folder.</summary>
+        public static void HostReset(string persistentDataPath)
+        {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+            platform = RuntimePlatform.LinuxPlayer;
+            version = "1.0";
+            internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            Application.persistentDataPath = persistentDataPath;
+            OpenedUrls.Clear();
+            QuitRequested = false;
+            PlayerPrefs.Reload();
+            AssetBundle.UnloadAllAssetBundles(false);   // a fresh world has no bundle loaded
+        }
+    }
+
+    public static class Screen
+    {
+        public static int width { get; set; } = 1920;
+        public static int height { get; set; } = 1080;
+    }
+
+    public static class SystemInfo
+    {
+        public static string deviceUniqueIdentifier
+        {
+            get
+            {
+                byte[] hash = SHA1.HashData(Encoding.UTF8.GetBytes("device:" + Environment.MachineName));
+                return Convert.ToHexString(hash).ToLowerInvariant();
+            }
+        }
+    }
+}
