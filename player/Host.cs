@@ -130,7 +130,7 @@ public static class Host
         Transform t = go.transform;
         StringBuilder sb = new StringBuilder();
         sb.Append(go.name).Append(" active=").Append(go.activeSelf).Append(" inHierarchy=").Append(go.activeInHierarchy)
-          .Append(" position=").Append(t.position).Append(" rotation=").Append(t.eulerAngles).Append(" scale=").Append(t.localScale);
+          .Append(" position=").Append(string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", t.position.x, t.position.y, t.position.z)).Append(" rotation=").Append(t.eulerAngles).Append(" scale=").Append(t.localScale);
         foreach (Text text in go.GetComponents<Text>()) sb.Append(" text=\"").Append(text.text).Append('"');
         foreach (Image image in go.GetComponents<Image>())
             sb.Append(" sprite=").Append(image.sprite == null ? "null" : image.sprite.name).Append(" fill=").Append(image.fillAmount);

@@ -286,8 +286,11 @@ public static class Scenes
         {
             Btn(name, exhibition);
         }
-        Img("video_android", exhibition, false);
-        exhibition.AddComponent<ExhibitionInput>().kacha = Img("kacha", exhibition, false);
+        // The video closes on a tap: the scene wires its button to ExhibitionInput.hideVideo.
+        GameObject video = Btn("video_android", exhibition, false);
+        ExhibitionInput exhibitionInput = exhibition.AddComponent<ExhibitionInput>();
+        exhibitionInput.kacha = Img("kacha", exhibition, false);
+        video.GetComponent<Button>().onClick.AddListener(exhibitionInput.hideVideo);
 
         // Solar system planet bar: icons in the order of the mode3 prefab's bodies.
         GameObject solarMenu = Ui("SolarSystemMenuPanel", canvas);

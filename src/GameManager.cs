@@ -717,6 +717,8 @@ public class GameManager : GameManagerBase
         popUpWindowAudio.PlayAsyncAudio(ac);
 
         soundBtn.SetActive(true);
+        // Two loads can be pending (the first tab's toggle and the pop-up itself); one listener only.
+        RemoveManualAudioButtonListener(soundBtn);
         soundBtn.GetComponent<Button>().onClick.AddListener(delegate { OnManualAudioButtonClick(soundBtn, ac); });
         SoundBtnManager(true);
     }

@@ -93,26 +93,11 @@ public class GlobalManager : UnityAllSceneSingleton<GlobalManager>
     }
 
     /// <summary>
-    /// 字节数转成文字，规则同 ModeDownLoadButtonInput.SizeConvert
+    /// 字节数转成文字，同 ModeDownLoadButtonInput.SizeConvert
     /// </summary>
     public static string SizeConvert(long byteNum)
     {
-        string unit = "Mb";
-        double number = byteNum / (1024.0 * 1024.0);
-
-        if (number < 0.01f)
-        {
-            unit = "Kb";
-            number = byteNum / 1024.0;
-
-            if (number < 0.01f)
-            {
-                unit = "Bytes";
-                number = byteNum;
-            }
-        }
-
-        return number.ToString("F2") + unit;
+        return ModeDownLoadButtonInput.SizeConvert(byteNum);
     }
 
     /// <summary>

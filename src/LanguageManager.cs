@@ -142,6 +142,11 @@ public class LanguageManager : MonoBehaviour
         // Restores the saved choice before the pack check starts. Until the check finishes,
         // localFileDic is empty, so ChangeLanguage refuses every language.
         language = PlayerPrefs.GetString(PREFS_KEY_LANGUAGE, LANGUAGE_CHINESE);
+        // A kept choice needs the text data (saved with the pack) for the labels.
+        if (language != LANGUAGE_CHINESE)
+        {
+            StartCoroutine(DownloadTextData());
+        }
 
         StartCoroutine(CheckLanguageResource());
     }

@@ -76,7 +76,7 @@ public class ModeDownLoadButtonInput : MonoBehaviour
         DestroyImmediate(downloader);
     }
 
-    private string SizeConvert(long byteNum)
+    public static string SizeConvert(long byteNum)
     {
         string unit = "Mb";
         // Sizes are 1024-based. 5,242,880 bytes gives "5.00Mb"; 5,000 bytes is under 0.01 MB and

@@ -319,6 +319,7 @@ public class ModeResourcesManager : MonoBehaviour {
 				}
 
 				finishDownloadCount++;
+				wwwDownloadedSizeDic [keyInList] = long.Parse (file_size);
 				// Removing from downLoadList covers a copy re-added by an earlier stall of the
 				// same key.
 				downLoadList.Remove (keyInList);

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// 让物体绕椭圆运动（航空模式的飞机），椭圆中心是物体开始时的位置（本地坐标，水平面内）。
+/// 让物体绕椭圆运动（航空模式的飞机），从开始时的位置出发（本地坐标，水平面内，中心在其 -x 方向 a 处）。
 /// </summary>
 public class MoveByEllipse : MonoBehaviour
 {
@@ -23,7 +23,7 @@ public class MoveByEllipse : MonoBehaviour
 
     void Start()
     {
-        center = transform.localPosition;
+        center = transform.localPosition - new Vector3(a, 0f, 0f);
         angle = 0f;
     }
 

@@ -79,6 +79,7 @@ namespace UnityEngine
                 RunPhase(Message.LateUpdate);
                 GUI.BeginFrame();
                 RunPhase(Message.OnGUI);
+                GUI.EndFrame();
                 inEndOfFrame = true;
                 RunCoroutines(true);
                 inEndOfFrame = false;

@@ -11,7 +11,7 @@ namespace UnityEngine
         public static readonly List<string> Drawn = new List<string>();
         static readonly List<string> clicked = new List<string>();
 
-        // Host side: the next GUI.Button with this label returns true.
+        // Host side: the next frame's GUI.Button with this label returns true (a click not drawn then is lost).
         public static void ClickButton(string label) => clicked.Add(label);
 
         public static void Box(Rect position, string text) => Drawn.Add("Box: " + text);
@@ -31,6 +31,7 @@ namespace UnityEngine
         }
 
         internal static void BeginFrame() => Drawn.Clear();
+        internal static void EndFrame() => clicked.Clear();
         internal static void Reset() { Drawn.Clear(); clicked.Clear(); }
     }
 }

@@ -38,7 +38,13 @@ namespace UnityEngine
         public static void SetMousePosition(Vector3 position) { mouse = position; EventSystem.pointerOverUI = false; }
         public static void SetMouseButton(int button, bool isHeld) { held[button] = isHeld; EventSystem.pointerOverUI = false; }
         public static void SetAxis(string axis, float value) { nextAxes[axis] = value; }
-        public static void SetTouches(params Touch[] list) { nextTouches = list ?? new Touch[0]; EventSystem.pointerOverUI = false; }
+        // As Unity simulates the mouse with touches, the first touch also moves mousePosition.
+        public static void SetTouches(params Touch[] list)
+        {
+            nextTouches = list ?? new Touch[0];
+            if (nextTouches.Length > 0) mouse = nextTouches[0].position;
+            EventSystem.pointerOverUI = false;
+        }
         public static void PressKey(KeyCode key) { nextKeys.Add(key); }
 
         internal static void BeginFrame()

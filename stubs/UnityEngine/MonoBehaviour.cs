@@ -25,7 +25,8 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled => !destroyed && enabledFlag && m_go != null && !m_go.isPrefab && m_go.activeInHierarchy;
+        // As in Unity (IsAddedToManager): true from OnEnable on, so not yet while a parent's OnEnable runs.
+        public bool isActiveAndEnabled => live && !destroyed;
     }
 
     public class MonoBehaviour : Behaviour
