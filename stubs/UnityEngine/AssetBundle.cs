@@ -180,15 +180,6 @@ namespace UnityEngine
             }
             if (type == typeof(Material)) return new Material((Shader)null) { name = v.GetString() };
             if (type == typeof(Shader)) return new Shader(v.GetString());
-            if (typeof(Object).IsAssignableFrom(type)) return LoadAsset(v.GetString(), type);   // another asset of this bundle
-            if (type.IsArray)
-            {
-                Type elem = type.GetElementType();
-                List<JsonElement> items = v.EnumerateArray().ToList();
-                Array array = Array.CreateInstance(elem, items.Count);
-                for (int i = 0; i < items.Count; i++) array.SetValue(Convert(items[i], elem), i);
-                return array;
-            }
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
                 IList list = (IList)Activator.CreateInstance(type);
