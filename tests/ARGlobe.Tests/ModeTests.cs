@@ -61,6 +61,30 @@ public class ModeTests
     }
 
     [Fact]
+    public void WithoutTheServerTheListsAndLanguagesComeFromLocalCopies()
+    {
+        App.Start();
+        string data = Path.Combine(Scenes.WwwRoot, "oss.arglobe.example/android/AR_Globe/Android_v1/");
+        string[] lists = { "files.xml", "imagetargets.xml", "languages.xml" };
+        foreach (string name in lists) File.Move(data + name, data + name + ".off");
+        try
+        {
+            App.Restart(App.Folder);                 // the copies saved by the first start
+            EnterGame();
+            Assert.Equal(8, App.Find("ModeSelectBar/Viewport/Content").transform.childCount);
+            Assert.Equal(19, ResourcesManager.Instance.imageTargetDic.Count);
+
+            App.Start();                             // a new install: the shipped languages.xml
+            App.Run("frames 5");
+            Assert.Contains(LanguageManager.LANGUAGE_ENGLISH, LanguageManager.Instance.GetLanguageInfo().Keys);
+        }
+        finally
+        {
+            foreach (string name in lists) File.Move(data + name + ".off", data + name);
+        }
+    }
+
+    [Fact]
     public void ModeDownloadFetchesTwoAtATimeUnzipsAndStaysReadyAfterRestart()
     {
         App.Start();
