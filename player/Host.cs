@@ -43,6 +43,15 @@ public static class Host
     /// <summary>Carries out one command line; false once the app has quit.</summary>
     public static bool Run(string line)
     {
+        if (!Execute(line)) return false;
+        // As on a phone, Application.Quit ends the app, and the scripts get OnApplicationQuit.
+        if (!Application.QuitRequested) return true;
+        EngineHost.ApplicationQuit();
+        return false;
+    }
+
+    static bool Execute(string line)
+    {
         string[] a = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (a.Length == 0) return true;
         string rest = line.Trim().Substring(a[0].Length).Trim();

@@ -1,6 +1,5 @@
 // Stand-in for the Unity scenes and the Resources folder: builds, in code, the objects and components
 // that the scripts look up by name, path or public field, and registers the prefab and blank art.
-using System;
 using System.IO;
 using EasyAR;
 using UnityEngine;
@@ -14,25 +13,12 @@ public static class Scenes
 
     public static void RegisterAll()
     {
-        WwwRoot = FindFolder("stubs/server/www");
+        WwwRoot = StubServer.Root;
         EngineHost.RegisterScene(AppConst.SceneLoading, BuildLoading);
         EngineHost.RegisterScene(AppConst.SceneMainMenu, BuildMainMenu);
         EngineHost.RegisterScene(AppConst.SceneGame, BuildGame);
         EngineHost.RegisterScene(AppConst.SceneVerification, BuildVerification);
         RegisterResources();
-    }
-
-    public static string FindFolder(string relative)
-    {
-        foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
-        {
-            for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
-            {
-                string p = Path.Combine(d.FullName, relative);
-                if (Directory.Exists(p)) return p;
-            }
-        }
-        throw new DirectoryNotFoundException(relative);
     }
 
     // ---------- small builders ----------

@@ -521,6 +521,7 @@ public class GameManagerEarthMoon : GameManagerBase
         popUpWindowAudio.PlayAsyncAudio(ac);
 
         soundBtn.SetActive(true);
+        RemoveManualAudioButtonListener(soundBtn);
         soundBtn.GetComponent<Button>().onClick.AddListener(delegate { OnManualAudioButtonClick(ac); });
         SoundBtnManager(true);
     }

@@ -14,7 +14,7 @@ namespace com.album.downloadandinstallapk
         public static bool LastForced;
         public static string FilePath;          // where the APK is written
         public static string Error;             // null, "404 Not Found" or an exception message
-        public static bool Cancelled;
+        public static bool Cancelled;           // the app asked to remove the download
         public static bool Finished;
         public static bool InstallRequested;    // set when the download completed: the app would now be installed
         public static Task Running;
@@ -36,10 +36,10 @@ namespace com.album.downloadandinstallapk
         {
             lock (gate)
             {
+                Cancelled = true;    // the request is recorded even when nothing is running
                 if (cts == null) return;
                 cts.Cancel();
                 cts = null;
-                Cancelled = true;
                 Console.WriteLine("[Downloadandinstallapk] download removed: " + LastUrl);
             }
             try { Running?.Wait(5000); } catch (AggregateException) { }

@@ -7,7 +7,7 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
@@ -32,10 +32,7 @@ namespace UnityEngine
             get
             {
                 if (streaming != null) return streaming;
-                List<string> bases = new List<string> { Directory.GetCurrentDirectory(), AppContext.BaseDirectory };
-                foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-                    if (!a.IsDynamic && !string.IsNullOrEmpty(a.Location)) bases.Add(Path.GetDirectoryName(a.Location));
-                foreach (string b in bases)
+                foreach (string b in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
                 {
                     string candidate = Path.Combine(b, "Assets", "StreamingAssets");
                     if (Directory.Exists(candidate)) return streaming = Path.GetFullPath(candidate).Replace('\\', '/');
@@ -64,7 +61,6 @@ namespace UnityEngine
         /// <summary>Host side (EngineHost.Reset): a fresh app state on the given persistent folder.</summary>
         public static void HostReset(string persistentDataPath)
         {
-            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             platform = RuntimePlatform.LinuxPlayer;
             version = "1.0";
             internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -72,7 +68,6 @@ namespace UnityEngine
             OpenedUrls.Clear();
             QuitRequested = false;
             PlayerPrefs.Reload();
-            AssetBundle.UnloadAllAssetBundles(false);   // a fresh world has no bundle loaded
         }
     }
 

@@ -163,30 +163,25 @@ namespace UnityEngine
             }
         }
 
+        // What the bundles' data holds: strings, numbers, Vector3 (position, rotation, scale), a material
+        // by name, lists of strings and lists of serializable objects (ExcelItem).
         object Convert(JsonElement v, Type type)
         {
-            if (v.ValueKind == JsonValueKind.Null) return type.IsValueType ? Activator.CreateInstance(type) : null;
-            if (type == typeof(string)) return v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText();
-            if (type == typeof(bool)) return v.GetBoolean();
-            if (type.IsEnum) return v.ValueKind == JsonValueKind.String ? Enum.Parse(type, v.GetString(), true) : Enum.ToObject(type, v.GetInt32());
-            if (type.IsPrimitive || type == typeof(decimal)) return System.Convert.ChangeType(v.GetDouble(), type, System.Globalization.CultureInfo.InvariantCulture);
-            if (type == typeof(Vector3) || type == typeof(Vector2) || type == typeof(Color))
+            if (type == typeof(string)) return v.GetString();
+            if (type.IsPrimitive) return System.Convert.ChangeType(v.GetDouble(), type, System.Globalization.CultureInfo.InvariantCulture);
+            if (type == typeof(Vector3))
             {
                 float[] n = v.EnumerateArray().Select(x => (float)x.GetDouble()).ToArray();
-                float At(int i, float d) => i < n.Length ? n[i] : d;
-                if (type == typeof(Vector2)) return new Vector2(At(0, 0), At(1, 0));
-                if (type == typeof(Vector3)) return new Vector3(At(0, 0), At(1, 0), At(2, 0));
-                return new Color(At(0, 0), At(1, 0), At(2, 0), At(3, 1));
+                return new Vector3(n[0], n[1], n[2]);
             }
             if (type == typeof(Material)) return new Material((Shader)null) { name = v.GetString() };
-            if (type == typeof(Shader)) return new Shader(v.GetString());
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
                 IList list = (IList)Activator.CreateInstance(type);
                 foreach (JsonElement item in v.EnumerateArray()) list.Add(Convert(item, type.GetGenericArguments()[0]));
                 return list;
             }
-            object value = Activator.CreateInstance(type, true);   // a serializable class or struct
+            object value = Activator.CreateInstance(type, true);   // a serializable class
             SetFields(value, v);
             return value;
         }

@@ -19,10 +19,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-
-        public Vector2 position { get; set; }
-        public GameObject pointerEnter { get; set; }
-        public GameObject pointerPress { get; set; }
     }
 
     public abstract class UIBehaviour : MonoBehaviour
@@ -49,7 +45,7 @@ namespace UnityEngine.EventSystems
         {
             if (go == null) return;
             pointerOverUI = action != PointerAction.Exit;
-            var data = new PointerEventData(current) { position = Input.mousePosition, pointerEnter = go };
+            var data = new PointerEventData(current);
             switch (action)
             {
                 case PointerAction.Down: Send<IPointerDownHandler>(go, h => h.OnPointerDown(data)); break;
@@ -57,14 +53,14 @@ namespace UnityEngine.EventSystems
                 case PointerAction.Enter: Send<IPointerEnterHandler>(go, h => h.OnPointerEnter(data)); break;
                 case PointerAction.Exit: Send<IPointerExitHandler>(go, h => h.OnPointerExit(data)); break;
                 case PointerAction.Click:
-                    data.pointerPress = Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));
+                    Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));
                     Send<IPointerUpHandler>(go, h => h.OnPointerUp(data));
                     Send<IPointerClickHandler>(go, h => h.OnPointerClick(data));
                     break;
             }
         }
 
-        static GameObject Send<T>(GameObject go, Action<T> call) where T : IEventSystemHandler
+        static void Send<T>(GameObject go, Action<T> call) where T : IEventSystemHandler
         {
             for (Transform t = go.transform; t != null; t = t.parent)
             {
@@ -77,9 +73,8 @@ namespace UnityEngine.EventSystems
                     try { call(h); }
                     catch (Exception e) { Debug.LogException(e); }
                 }
-                return t.gameObject;
+                return;
             }
-            return null;
         }
     }
 

@@ -5,8 +5,6 @@ namespace UnityEngine
 {
     public class GUI
     {
-        public delegate void WindowFunction(int id);
-
         // What OnGUI drew in the last frame, e.g. "Box: text", "Button: OK".
         public static readonly List<string> Drawn = new List<string>();
         static readonly List<string> clicked = new List<string>();
@@ -21,13 +19,6 @@ namespace UnityEngine
         {
             Drawn.Add("Button: " + text);
             return clicked.Remove(text);
-        }
-
-        public static Rect Window(int id, Rect clientRect, WindowFunction func, string text)
-        {
-            Drawn.Add("Window: " + text);
-            func(id);
-            return clientRect;
         }
 
         internal static void BeginFrame() => Drawn.Clear();

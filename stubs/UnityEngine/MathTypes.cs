@@ -145,7 +145,6 @@ namespace UnityEngine
             Vector3 yu = Vector3.Cross(zf, xr);
             return FromMatrix(xr.x, yu.x, zf.x, xr.y, yu.y, zf.y, xr.z, yu.z, zf.z);
         }
-        public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
 
         static Quaternion FromMatrix(float m00, float m01, float m02, float m10, float m11, float m12,
             float m20, float m21, float m22)
@@ -221,11 +220,8 @@ namespace UnityEngine
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Cos(float f) => (float)Math.Cos(f);
         public static float Tan(float f) => (float)Math.Tan(f);
-        public static float Min(float a, float b) => a < b ? a : b;
-        public static float Max(float a, float b) => a > b ? a : b;
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0f, 1f);
-        public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
     }
 
     public struct Color
@@ -233,8 +229,6 @@ namespace UnityEngine
         public float r, g, b, a;
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public Color(float r, float g, float b) : this(r, g, b, 1f) { }
-
-        public static Color white => new Color(1, 1, 1, 1);
 
         public override string ToString() => string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
     }

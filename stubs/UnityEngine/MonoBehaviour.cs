@@ -1,7 +1,7 @@
 // Stand-in for Unity's Behaviour, MonoBehaviour and coroutines (UnityEngine): enabled state, StartCoroutine and the yield instructions.
 // A coroutine may yield: null or any other object (next frame), WaitForSeconds (game time), WaitForEndOfFrame,
-// a Coroutine (until it ends), an IEnumerator (run as a sub-coroutine; CustomYieldInstruction and WWW are
-// IEnumerators), or an object with a public bool isDone property such as AsyncOperation (until it is true).
+// a Coroutine (until it ends), an IEnumerator (run as a sub-coroutine; WWW is
+// an IEnumerator), or an object with a public bool isDone property such as AsyncOperation (until it is true).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -48,23 +48,11 @@ namespace UnityEngine
             return c;
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine == null) return;
-            routine.done = true;
-            routines.Remove(routine);
-        }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in routines.ToArray()) if (c.routine == routine) StopCoroutine(c);
-        }
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in routines) c.done = true;
             routines.Clear();
         }
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class YieldInstruction { }
@@ -77,18 +65,9 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator routine;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
 
@@ -104,7 +83,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            this.routine = routine;
             stack.Push(routine);
         }
 

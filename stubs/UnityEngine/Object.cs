@@ -18,8 +18,6 @@ namespace UnityEngine
         internal virtual string GetName() => objectName;
         internal virtual void SetName(string value) => objectName = value ?? "";
 
-        public int GetInstanceID() => id;
-
         // Unity's null rule: a destroyed object compares equal to null.
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
 
@@ -42,38 +40,13 @@ namespace UnityEngine
 
         // ---- Instantiate ----
 
-        public static Object Instantiate(Object original) => Clone(original, null, false, null);
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) =>
-            Clone(original, parent, instantiateInWorldSpace, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
-            Clone(original, null, false, (position, rotation));
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) =>
-            Clone(original, parent, false, (position, rotation));
-        public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
-            (T)Instantiate((Object)original, parent, worldPositionStays);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            (T)Instantiate((Object)original, position, rotation);
-
-        static Object Clone(Object original, Transform parent, bool worldSpace, (Vector3, Quaternion)? pose)
+        public static T Instantiate<T>(T original) where T : Object
         {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-            GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            if (source == null)
-            {
-                // Assets (materials, textures...): a shallow copy with its own identity.
-                Object copy = (Object)original.MemberwiseClone();
-                copy.destroyed = false;
-                typeof(Object).GetField(nameof(id), BindingFlags.Instance | BindingFlags.NonPublic)
-                    .SetValue(copy, Interlocked.Increment(ref lastId));
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
-
+            // The scripts instantiate GameObjects only (prefabs and scene objects).
+            GameObject source = (GameObject)(Object)original;
             var map = new Dictionary<Object, Object>();
-            GameObject root = null;
+            GameObject root;
             EngineHost.BeginBuild();
             try
             {
@@ -82,26 +55,19 @@ namespace UnityEngine
                 foreach (var pair in map)
                     if (pair.Key is Component from && !(from is Transform))
                         CopyFields(from, (Component)pair.Value, map);
-                Transform t = root.transform;
-                if (parent != null)
-                    t.SetParent(parent, worldSpace);
-                else if (pose == null && source.transform.parent != null)
+                if (source.transform.parent != null)
                 {
+                    Transform t = root.transform;
                     t.localPosition = source.transform.position;
                     t.localRotation = source.transform.rotation;
                     t.localScale = source.transform.lossyScale;
-                }
-                if (pose != null)
-                {
-                    t.position = pose.Value.Item1;
-                    t.rotation = pose.Value.Item2;
                 }
             }
             finally
             {
                 EngineHost.EndBuild();
             }
-            return original is Component c ? map[c] : root;
+            return (T)(Object)root;
         }
 
         static GameObject CopyTree(GameObject from, Dictionary<Object, Object> map)
@@ -204,7 +170,6 @@ namespace UnityEngine
             EngineHost.QueueDestroy(obj, t);
         }
         public static void DestroyObject(Object obj) => Destroy(obj, 0f);
-        public static void DestroyObject(Object obj, float t) => Destroy(obj, t);
         public static void DestroyImmediate(Object obj) => DestroyImmediate(obj, false);
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
         {

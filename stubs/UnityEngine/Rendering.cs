@@ -69,10 +69,7 @@ namespace UnityEngine
     {
         [SerializeField] List<Vector3> m_Positions = new List<Vector3>();
 
-        public float startWidth = 1f;
-        public float endWidth = 1f;
         public bool useWorldSpace = true;
-        public bool loop;
 
         public int positionCount
         {
@@ -86,11 +83,6 @@ namespace UnityEngine
 
         public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
         public Vector3 GetPosition(int index) { return m_Positions[index]; }
-
-        public void SetPositions(Vector3[] positions)
-        {
-            for (int i = 0; i < positions.Length && i < m_Positions.Count; i++) m_Positions[i] = positions[i];
-        }
     }
 
     public class ParticleSystem : Component { }

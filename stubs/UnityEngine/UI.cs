@@ -15,10 +15,7 @@ namespace UnityEngine
 
 namespace UnityEngine.UI
 {
-    public abstract class Graphic : UIBehaviour
-    {
-        public Color color { get; set; } = Color.white;
-    }
+    public abstract class Graphic : UIBehaviour { }
 
     public abstract class MaskableGraphic : Graphic { }
 

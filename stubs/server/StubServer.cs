@@ -1,6 +1,7 @@
 // Stand-in for the game's server: an in-process Kestrel on a free loopback port that answers the app's proxied requests from www/<host>/<path>.
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading;
@@ -24,28 +25,25 @@ public static class StubServer
     private static readonly DateTime EntryTime = new DateTime(2018, 1, 1, 0, 0, 0);
 
     private static readonly object lockObj = new object();
-    private static WebApplication app;
     private static string baseUrl;
-    private static string root;
+
+    /// <summary>The www folder served (stubs/server/www), found when the server starts.</summary>
+    public static string Root { get; private set; }
 
     /// <summary>
     /// Starts the server on http://127.0.0.1 with a port the system picks and returns that base url
-    /// (no trailing slash). A second call while it runs returns the same url.
+    /// (no trailing slash). A second call returns the same url.
     /// </summary>
-    public static string Start(string wwwRoot = null)
+    public static string Start()
     {
         lock (lockObj)
         {
-            if (app != null)
+            if (baseUrl != null)
             {
                 return baseUrl;
             }
 
-            root = Path.GetFullPath(wwwRoot ?? FindWwwRoot());
-            if (!Directory.Exists(root))
-            {
-                throw new DirectoryNotFoundException("server www folder not found: " + root);
-            }
+            Root = FindWwwRoot();
 
             WebApplicationBuilder builder = WebApplication.CreateSlimBuilder(new WebApplicationOptions
             {
@@ -62,30 +60,8 @@ public static class StubServer
             web.StartAsync().GetAwaiter().GetResult();
 
             // With port 0 the server's address list holds the port the system gave.
-            Uri uri = null;
-            foreach (string address in web.Urls)
-            {
-                uri = new Uri(address);
-            }
-            baseUrl = "http://127.0.0.1:" + uri.Port;
-            app = web;
+            baseUrl = "http://127.0.0.1:" + new Uri(web.Urls.First()).Port;
             return baseUrl;
-        }
-    }
-
-    /// <summary>Stops the server; nothing happens when it is not running.</summary>
-    public static void Stop()
-    {
-        lock (lockObj)
-        {
-            if (app == null)
-            {
-                return;
-            }
-            app.StopAsync().GetAwaiter().GetResult();
-            ((IDisposable)app).Dispose();
-            app = null;
-            baseUrl = null;
         }
     }
 
@@ -119,9 +95,9 @@ public static class StubServer
             return;
         }
 
-        string hostFolder = Path.GetFullPath(Path.Combine(root, host));
+        string hostFolder = Path.GetFullPath(Path.Combine(Root, host));
         string full = Path.GetFullPath(Path.Combine(hostFolder, path.TrimStart('/')));
-        if (host.Length == 0 || !IsInside(root, hostFolder) || !IsInside(hostFolder, full))
+        if (host.Length == 0 || !IsInside(Root, hostFolder) || !IsInside(hostFolder, full))
         {
             context.Response.StatusCode = StatusCodes.Status404NotFound;
             return;

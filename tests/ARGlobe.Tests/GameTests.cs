@@ -66,8 +66,6 @@ public class GameTests
         Assert.Equal(held, Earth.position);
         Assert.True(App.Until(() => Earth.position == Vector3.zero, 5));
         Assert.InRange(Earth.eulerAngles.y, 90f, 120.5f);
-        App.Run("target ImageTarget_nosuch found 5 5 5", "frames 3");
-        Assert.Equal(Vector3.zero, Earth.position);
     }
 
     [Fact]

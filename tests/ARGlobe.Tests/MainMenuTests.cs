@@ -30,6 +30,8 @@ public class MainMenuTests
         Assert.Equal("已下载 0.10Mb / 共 0.10Mb", Text("size_progress"));
         Assert.Equal(new FileInfo(Path.Combine(Scenes.WwwRoot, "oss.arglobe.example/android/AR_Globe/Android_v2/AR_Globe_v2.apk")).Length,
             new FileInfo(Downloadandinstallapk.FilePath).Length);
+        App.Run("quit");                             // quitting asks the plug-in to remove the download
+        Assert.True(Downloadandinstallapk.Cancelled);
     }
 
     [Fact]
@@ -202,7 +204,8 @@ public class MainMenuTests
         App.Run("key Escape", "frames 1", "click 确定");
         Assert.True(Application.QuitRequested);
 
-        App.Run("scene SceneGame", "key Escape", "frames 1");
+        App.Start();
+        App.Run("platform Android", "scene SceneGame", "key Escape", "frames 1");
         Assert.True(BoxShows("是否返回主界面"));
         App.Run("click 确定");
         Assert.True(App.Until(() => Scene() == AppConst.SceneMainMenu));
