@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Xml;
 using LitJson;
 
@@ -138,42 +137,13 @@ public class GlobalManager : UnityAllSceneSingleton<GlobalManager>
     private Dictionary<string, string> ReadNotedFiles(string mode)
     {
         Dictionary<string, string> files = new Dictionary<string, string>();
-        string filePath = Util.PersistentDataPath + AppConst.localFilesXml;
-        if (!File.Exists(filePath))
+        XmlNode root = ResourcesManager.Instance.LoadXmlRoot(AppConst.localFilesXml, "files");
+        if (root != null)
         {
-            return files;
-        }
-
-        try
-        {
-            XmlDocument doc = new XmlDocument();
-            doc.XmlResolver = null;
-            doc.Load(filePath);
-            XmlNode root = doc.SelectSingleNode("files");
-            if (root == null)
+            foreach (XmlElement file in root.SelectNodes("mode[@name='" + mode + "']/file"))
             {
-                return files;
+                files[file.GetAttribute("path")] = file.GetAttribute("md5");
             }
-            foreach (XmlNode node in root.ChildNodes)
-            {
-                XmlElement modeNode = node as XmlElement;
-                if (modeNode == null || modeNode.Name != "mode" || modeNode.GetAttribute("name") != mode)
-                {
-                    continue;
-                }
-                foreach (XmlNode child in modeNode.ChildNodes)
-                {
-                    XmlElement file = child as XmlElement;
-                    if (file != null && file.Name == "file")
-                    {
-                        files[file.GetAttribute("path")] = file.GetAttribute("md5");
-                    }
-                }
-            }
-        }
-        catch (XmlException e)
-        {
-            Debug.LogError("读取 " + filePath + " 失败: " + e.Message);
         }
         return files;
     }

@@ -86,7 +86,10 @@ public class ResourcesManager : UnityAllSceneSingleton<ResourcesManager>
         }
     }
 
-    private XmlNode LoadXmlRoot(string fileName, string rootName)
+    /// <summary>
+    /// 持久化目录下 xml 文件的根节点（没有或读不了为 null）
+    /// </summary>
+    public XmlNode LoadXmlRoot(string fileName, string rootName)
     {
         string filePath = Util.PersistentDataPath + fileName;
         if (!File.Exists(filePath))

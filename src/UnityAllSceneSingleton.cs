@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// 全场景单例：整个应用只有一个 T，跨场景保留（DontDestroyOnLoad）。
-/// Instance 先在已加载的对象里找（名字为 T 的对象，或任一个 T），找不到就新建一个以 T 命名的对象。
+/// Instance 先在已加载的对象里找 T，找不到就新建一个以 T 命名的对象。
 /// 之后某个场景再带来的第二个 T 会在 Awake 里销毁自己。
 /// </summary>
 public class UnityAllSceneSingleton<T> : MonoBehaviour where T : MonoBehaviour
@@ -16,20 +16,11 @@ public class UnityAllSceneSingleton<T> : MonoBehaviour where T : MonoBehaviour
             // 已销毁的对象按 Unity 的规则等于 null，这时重新查找或创建
             if (_Instance == null)
             {
-                GameObject go = GameObject.Find(typeof(T).Name);
-                if (go != null)
-                {
-                    _Instance = go.GetComponent<T>();
-                }
+                _Instance = FindObjectOfType<T>();
 
                 if (_Instance == null)
                 {
-                    _Instance = FindObjectOfType<T>();
-                }
-
-                if (_Instance == null)
-                {
-                    go = new GameObject(typeof(T).Name);
+                    GameObject go = new GameObject(typeof(T).Name);
                     // AddComponent 立即调用 Awake，Awake 里会登记自己
                     _Instance = go.AddComponent<T>();
                 }
