@@ -41,7 +41,7 @@ public class DownloadInfoXML : MonoBehaviour {
 
                     // A file without an info root makes SelectSingleNode return null and this line
                     // throw, so the coroutine ends with AppConst unchanged.
-                    XmlNodeList nodeList = doc.SelectSingleNode("info").ChildNodes;
+                    XmlNodeList nodeList = doc.SelectSingleNode("info").SelectNodes("value");
                     foreach (XmlElement xe in nodeList)
                     {
                         if (xe.Name == "value")

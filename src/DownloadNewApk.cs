@@ -51,9 +51,12 @@ public class DownloadNewApk : MonoBehaviour
         Debug.Log("Application ending after " + Time.time + " seconds");
 
         // Asks the plugin to cancel the pending download so it does not outlive the app.
-        using (AndroidJavaObject jBridge = new AndroidJavaObject("com.album.downloadandinstallapk.Downloadandinstallapk"))
+        if (Application.platform == RuntimePlatform.Android)
         {
-            jBridge.Call("CallRemoveDownload");
+            using (AndroidJavaObject jBridge = new AndroidJavaObject("com.album.downloadandinstallapk.Downloadandinstallapk"))
+            {
+                jBridge.Call("CallRemoveDownload");
+            }
         }
     }
 

@@ -182,7 +182,7 @@ public class GameManager : GameManagerBase
             }
             else
             {
-                generatedEarthGo = defaultTransform.gameObject;
+                generatedEarthGo = earthTransform.gameObject;
             }
 
             currentEarth = generatedEarthGo;
@@ -1335,6 +1335,7 @@ public class GameManager : GameManagerBase
         Texture2D t2d = CaptureCamera(rect, Camera.main, rttCamera);
 
         yield return t2d;
+        Destroy(t2d);
 
         yield return new WaitForSeconds(1.0f);
 

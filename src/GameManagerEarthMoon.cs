@@ -105,8 +105,7 @@ public class GameManagerEarthMoon : GameManagerBase
                     this.SolarSystemDic.Add(child.name, child);
                     if (child.name == "earth")
                     {
-                        // Starting pose of earth. ResetEarthPos puts the rotation back from this
-                        // value.
+                        // Starting pose of earth. ResetEarthPos puts it back from these values.
                         earth_pos_bak = child.position;
                         earth_rotation_bak = child.rotation;
                         // ts1[0] is earth itself. Only nodes named earth or moon are kept, and a
@@ -193,9 +192,8 @@ public class GameManagerEarthMoon : GameManagerBase
         if (SolarSystemDic.TryGetValue("earth", out earth))
         {
             Vector3 pos = earth.position;
-            // Earth goes to its parent's origin, not to the saved position. Only the saved
-            // rotation is restored.
-            earth.localPosition = Vector3.zero;
+            // Earth goes back to its saved starting pose.
+            earth.position = earth_pos_bak;
             earth.rotation = earth_rotation_bak;
         }
     }

@@ -91,6 +91,10 @@ public class LanguageManager : MonoBehaviour
     private Dictionary<string, List<string>> uiFileDic = new Dictionary<string, List<string>>();
     private Dictionary<string, List<string>> local_uiFileDic = new Dictionary<string, List<string>>();
     private Dictionary<string, List<string>> download_uiFileDic = new Dictionary<string, List<string>>();
+    /// <summary>
+    /// The language whose file list the three maps above hold.
+    /// </summary>
+    private string uiFileLanguage;
 
     #region 字符串数据部分
 
@@ -333,6 +337,7 @@ public class LanguageManager : MonoBehaviour
             if (bundle == null)
             {
                 Debug.LogError("LoadBundle Failed");
+                return;
             }
             Debug.Log("bundle.name:" +  bundle.GetAllAssetNames()[0]);
 
@@ -410,6 +415,7 @@ public class LanguageManager : MonoBehaviour
         if (bundle == null)
         {
             Debug.LogError("LoadBundle Failed");
+            return null;
         }
         Debug.Log("bundle.name:" +  bundle.GetAllAssetNames()[0]);
 
@@ -672,6 +678,7 @@ public class LanguageManager : MonoBehaviour
 
                     XmlNodeList xmlNodeList_1 = xmlNode_1.ChildNodes;
 
+                    uiTotalSize = 0;
                     foreach (XmlElement item in xmlNodeList_1)
                     {
                         if (item.Name == "file")
@@ -686,9 +693,6 @@ public class LanguageManager : MonoBehaviour
                             values.Add(size_);
                             uiFileDic.Add( key, values);
 
-                            // uiTotalSize is never reset here, so sizes build up across languages.
-                            // For example, after a 300 pack and then a 200 pack, the second total
-                            // is 500.
                             uiTotalSize += int.Parse(size_);
                            
                         }
@@ -701,6 +705,7 @@ public class LanguageManager : MonoBehaviour
                     // second run starts before another coroutine clears the map.
                     uiFileTotalSizeDic.Add(lang, uiTotalSize);
                     uiFileDownloadedSizeDic.Add(lang, 0);
+                    uiFileLanguage = lang;
 
                     if (!local_uiFile_ver.Equals(uiFile_ver))
                     {
@@ -768,8 +773,8 @@ public class LanguageManager : MonoBehaviour
                         XmlElement newRoot = xmlDoc.CreateElement(fileName);
                         newRoot.SetAttribute("version", local_uiFile_ver);
 
-                        //读XML文件 刷新得到的localFileDic更新到本地文件 
-                        foreach (KeyValuePair<string, List<string>> kvp in localFileDic)
+                        //读XML文件 刷新得到的local_uiFileDic更新到本地文件 
+                        foreach (KeyValuePair<string, List<string>> kvp in local_uiFileDic)
                         {
                             string key_ = kvp.Key;
                             List<string> value_ = kvp.Value;
@@ -834,6 +839,7 @@ public class LanguageManager : MonoBehaviour
 
 
 
+        bool failed = false;
         //读取资源文件
         foreach (KeyValuePair<string, List<string>> item in download_uiFileDic)
         {
@@ -892,15 +898,19 @@ public class LanguageManager : MonoBehaviour
                     else
                     {
                         Debug.Log("www err=" + www.error + " fileUrl=" + f_url);
+                        failed = true;
                     }
                 }
 
             }
         }
 
-        // The pack is marked downloaded even when some files failed or were skipped.
-        SetLanguageDownloadState(lang);
-        UnityAllSceneSingleton<ResourcesManager>.Instance.CheckOutLanguageFile2Dic(lang);
+        // A pack with a failed file is not marked downloaded; skipped files don't count.
+        if (!failed)
+        {
+            SetLanguageDownloadState(lang);
+            UnityAllSceneSingleton<ResourcesManager>.Instance.CheckOutLanguageFile2Dic(lang);
+        }
 
         Debug.Log("已下载大小="+uiFileDownloadedSizeDic[lang] + ",,,,总大小:" + uiFileTotalSizeDic[lang]);
         yield return new WaitForEndOfFrame();
@@ -1003,6 +1013,7 @@ public class LanguageManager : MonoBehaviour
         if (bundle == null)
         {
             Debug.LogError("LoadBundle Failed");
+            yield break;
         }
         Debug.Log("bundle.name:" + bundle.GetAllAssetNames()[0]);
 
@@ -1032,6 +1043,11 @@ public class LanguageManager : MonoBehaviour
         string streamingAssetsPath = Util.GetStreamingAssetsPath();
         string url = Util.SourceWebUrl + AppConst.ResourcesVersion;  //游戏资源库目录。
 
+        // The file list left by the last refresh may be another language's.
+        if (uiFileLanguage != lang)
+        {
+            yield return StartCoroutine(GetUIResoursesInfo(lang));
+        }
         StartCoroutine(DownloadTextData());
         StartCoroutine(DownloadUIResourses(lang));
 

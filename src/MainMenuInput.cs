@@ -70,7 +70,7 @@ public class MainMenuInput : MonoBehaviour
     {
         Application.Quit();
     }
-    public void OnGUI()
+    public void Update()
     {
         if (Application.platform == RuntimePlatform.Android && Input.GetKeyDown(KeyCode.Escape))
         {

@@ -140,7 +140,8 @@ public class ModeResourcesManager : MonoBehaviour {
 						fileSizeLong = long.Parse(remoteMD5File[1]);
 					}
 
-					if (url.Contains (mode_items [i])) 
+					// A url that an earlier item matched is listed once.
+					if (url.Contains (mode_items [i]) && !allWaitingDownloadDic.ContainsKey (url)) 
 					{
 						downLoadList.Add (url);
 						totalDownloadCount = totalDownloadCount + 1;
@@ -150,8 +151,8 @@ public class ModeResourcesManager : MonoBehaviour {
 					}
 				}
 
-				//压缩包需要解压，直接解压到持久化路径上
-				if (mode_items [i].EndsWith (".zip")) 
+				//压缩包需要解压，直接解压到持久化路径上（只计下载列表里有的压缩包）
+				if (mode_items [i].EndsWith (".zip") && downLoadList.Exists (queuedUrl => queuedUrl.Contains (mode_items [i]))) 
 				{
 					totalUnCompressCount = totalUnCompressCount + 1;
 				}
@@ -256,8 +257,7 @@ public class ModeResourcesManager : MonoBehaviour {
 		WWW www = new WWW (f_url);
 
 		// Progress is converted to bytes using the listed size; if that estimate stays the same
-		// for 30 s, the request is abandoned and its key queued again. The WWW object is not
-		// disposed on that path.
+		// for 30 s, the request is abandoned (disposed) and its key queued again.
 		while (!www.isDone) 
 		{
 			long size = (long)(long.Parse(file_size) * www.progress);
@@ -272,6 +272,7 @@ public class ModeResourcesManager : MonoBehaviour {
 					Debug.Log (keyInList + " timeOut>=30.0 s :" + timeOut);
 					downLoadList.Add (keyInList);
 					downloadingDic.Remove (url);
+					www.Dispose ();
 					yield break;
 				}
 			} 
@@ -363,16 +364,19 @@ public class ModeResourcesManager : MonoBehaviour {
 		// Runs until IsUnCompressFinish clears threadFlag; polls every 1 ms.
 		while (threadFlag) 
 		{
-			// Extraction runs while the queue lock is held, so the main thread blocks on enqueue
-			// until the current archive is unpacked.
+			// Only the dequeue holds the queue lock, so an enqueue never waits for an extraction.
+			ZipFileData zipData = null;
 			lock (zipDataQueue)
 			{
 				if (zipDataQueue.Count > 0) 
 				{
-					ZipFileData zipData = zipDataQueue.Dequeue ();
-					UnCompressInMemory (zipData.path, zipData.stream);
-					finishUnCompressCount ++;
+					zipData = zipDataQueue.Dequeue ();
 				} 
+			}
+			if (zipData != null) 
+			{
+				UnCompressInMemory (zipData.path, zipData.stream);
+				finishUnCompressCount ++;
 			}
 			Thread.Sleep (1);
 		}

@@ -109,13 +109,18 @@ public class PopUpWindowAudio : MonoBehaviour
         // Count is taken once, so clips added while the list plays are skipped; clips play from
         // index 0 upward.
         int count = audioList.Count;
+        int listCount = count;
         while (count > 0)
         {
             Debug.Log("ource.isPlaying=" + source.isPlaying);
-            AudioClip ac = audioList[audioList.Count - count];
+            AudioClip ac = audioList[listCount - count];
             count--;
             PlayAudioClip(ac, 0.2f);
-            yield return !source.isPlaying;
+            // The next clip waits until this one has finished.
+            while (source.isPlaying)
+            {
+                yield return null;
+            }
         }
     }
 

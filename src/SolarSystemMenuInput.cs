@@ -55,8 +55,8 @@ public class SolarSystemMenuInput : MonoBehaviour
             EventTriggerListener.Get(item).onUp = OnButtonUp;
             EventTriggerListener.Get(item).onEnter = OnButtonEnter;
             EventTriggerListener.Get(item).onExit = OnButtonExit;
-            // Recorded before layout, so y is the icon's original height, which the hover offsets
-            // build on.
+            // y is the icon's original height and x (after layout below) its even place, which the
+            // hover offsets build on.
             oldPostion.Add(rtf.anchoredPosition);
             UIDepth uiDepthCom = item.GetComponent<UIDepth>();
             if (uiDepthCom == null)
@@ -71,6 +71,7 @@ public class SolarSystemMenuInput : MonoBehaviour
             }
             scaleList.Add(scale);
             rtf.anchoredPosition = new Vector2(dis + (i + 0.5f) * step, oldPostion[i].y);
+            oldPostion[i] = rtf.anchoredPosition;
 
             GameObject textItem = texts[i].gameObject;
             RectTransform textRtf = textItem.transform as RectTransform;

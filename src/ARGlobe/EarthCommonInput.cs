@@ -58,8 +58,9 @@ namespace ARGlobe
 
             if (controlType == ControlType.mouseControl)
             {
-                // Presses that land on UI are not passed to the globe.
-                if (EventSystem.current.IsPointerOverGameObject())
+                // Presses that land on UI are not passed to the globe; a release there still ends
+                // the press begun on the globe.
+                if (EventSystem.current.IsPointerOverGameObject() && !Input.GetMouseButtonUp(0))
                 {
                     return;
                 }
@@ -142,8 +143,9 @@ namespace ARGlobe
                     return;
                 }
 
-                // Only the first touch is checked against UI.
-                if (EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId))
+                // Only the first touch is checked against UI; a single touch ending there still
+                // ends the press begun on the globe.
+                if (EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId) && (Input.touchCount > 1 || Input.GetTouch(0).phase != TouchPhase.Ended))
                 {
                     return;
                 }

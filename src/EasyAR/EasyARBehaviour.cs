@@ -8,7 +8,7 @@ namespace EasyAR
         public string Key;
         private bool initialized = false;
 
-        protected virtual void Awake()
+        protected virtual void Start()
         {
             Initialize();
         }

@@ -34,9 +34,10 @@ namespace UnityEngine
         public static Touch GetTouch(int index) => touches[index];
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
 
-        // ---- host side, for the next frame (mouse or touch input means the pointer is off the UI) ----
+        // ---- host side, for the next frame (a mouse move or touch input means the pointer is off the UI;
+        // a button pressed or released leaves the pointer where it is) ----
         public static void SetMousePosition(Vector3 position) { mouse = position; EventSystem.pointerOverUI = false; }
-        public static void SetMouseButton(int button, bool isHeld) { held[button] = isHeld; EventSystem.pointerOverUI = false; }
+        public static void SetMouseButton(int button, bool isHeld) { held[button] = isHeld; }
         public static void SetAxis(string axis, float value) { nextAxes[axis] = value; }
         // As Unity simulates the mouse with touches, the first touch also moves mousePosition.
         public static void SetTouches(params Touch[] list)

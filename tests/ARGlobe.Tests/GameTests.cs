@@ -172,6 +172,10 @@ public class GameTests
         App.Run("click Button_Mode1");
         Assert.True(Shown("mode1"));
         Transform tiananmen = App.Find("EarthRoot/mode1/Sphere01/tiananmen").transform;
+        // Released over a button, the press still ends.
+        App.Run(OnChina, "press", "frames 1", "enter Button_Show", "release", "frames 1");
+        Assert.Equal(0.25f, tiananmen.localScale.x, 3);
+        App.Run("click PopUpPanel/Button_Back", "frames 1");
         App.Run(OnChina, "press", "frames 1");
         Assert.Equal(0.375f, tiananmen.localScale.x, 3);
         App.Run("release", "frames 3");

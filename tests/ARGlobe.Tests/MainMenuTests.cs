@@ -191,6 +191,47 @@ public class MainMenuTests
     }
 
     [Fact]
+    public void EnglishPackWithAFileMissingIsNotMarkedDownloadedAndAMissingBundleLeavesTheImage()
+    {
+        App.Start();
+        string data = Path.Combine(Scenes.WwwRoot, "oss.arglobe.example/android/AR_Globe/Android_v1/");
+        string[] gone = { "text.assetbundle", "EN_UI/arglobe/buildresources/en_ui/mode0.assetbundle" };
+        TextWriter console = System.Console.Out;
+        StringWriter log = new StringWriter();
+        System.Console.SetOut(log);
+        try
+        {
+            foreach (string name in gone) File.Move(data + name, data + name + ".off");
+            try
+            {
+                App.Run("frames 5", "click languageBtn", "click download");
+                Assert.True(App.Until(() => log.ToString().Contains("已下载大小")));
+                App.Run("frames 2");
+            }
+            finally
+            {
+                foreach (string name in gone) File.Move(data + name + ".off", data + name);
+            }
+            Assert.False(Active("EN/del"));
+            Assert.Contains("simplify=\"EN\" downloadstate=\"false\"", File.ReadAllText(Path.Combine(App.Folder, "languages.xml")));
+
+            // Downloaded in full after a restart; a bundle lost since leaves its image blank.
+            App.Restart(App.Folder);
+            App.Run("frames 5", "click languageBtn", "click download");
+            Assert.True(App.Until(() => Active("EN/del")));
+            File.Delete(Path.Combine(App.Folder, "EN_UI/arglobe/buildresources/en_ui/start.assetbundle"));
+            App.Run("click EN", "frames 1");
+            Assert.Equal("Start", Text("Button_Start/Text"));
+            Assert.Null(App.Find("Button_Start").GetComponent<Image>().sprite);
+        }
+        finally
+        {
+            System.Console.SetOut(console);
+        }
+        Assert.DoesNotContain("NullReferenceException", log.ToString());
+    }
+
+    [Fact]
     public void BackKeyOnAndroidAsksBeforeQuitting()
     {
         App.Start();

@@ -125,6 +125,17 @@ public class ModeTests
     }
 
     [Fact]
+    public void ModeDownloadTakesAUrlTwoItemsMatchAndAZipTheServerDoesNotList()
+    {
+        App.Start();
+        EnterGame();
+        ResourcesManager.Instance.modeDic["mode1"].Add("arglobe/data/building/text/");
+        ResourcesManager.Instance.remoteFileDic.Remove(Tiananmen);
+        Download(1);
+        Assert.True(File.Exists(Path.Combine(App.Folder, "arglobe/data/building/text/eiffel_tower.assetbundle")));
+    }
+
+    [Fact]
     public void DownloadWithoutNetworkShowsTheBoxAndFetchesNothing()
     {
         App.Start();

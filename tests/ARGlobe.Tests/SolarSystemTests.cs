@@ -75,7 +75,9 @@ public class SolarSystemTests
         Assert.Equal(dragged, camera.position);
 
         // Hovering an icon raises it above the others and frames its planet, step after step.
+        float sunX = ((RectTransform)T("icons/sun")).anchoredPosition.x;
         App.Run("enter icons/mercury", "frames 10");
+        Assert.Equal(sunX, ((RectTransform)T("icons/sun")).anchoredPosition.x);
         Assert.Equal(1, App.Find("icons/mercury").GetComponent<Canvas>().sortingOrder);
         Assert.Equal(0, App.Find("icons/sun").GetComponent<Canvas>().sortingOrder);
         Assert.True(App.Find("icons/mercury").transform.localScale.x > App.Find("icons/venus").transform.localScale.x);
