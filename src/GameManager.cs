@@ -145,12 +145,12 @@ public class GameManager : GameManagerBase
 
     protected void InitializeEasyAR()
     {
-        GameObject easyar_token = GameObject.Find("easyar_temp");
-        GameObject easyar_tracker = easyar_token.transform.Find("EasyAR_ImageTracker-1_Cloud").gameObject;
+        GameObject easyarTemp = GameObject.Find("easyar_temp");
+        GameObject easyar_tracker = easyarTemp.transform.Find("EasyAR_ImageTracker-1_Cloud").gameObject;
         easyar_tracker.transform.parent = arRoot.transform;
         // The cloud tracker is moved out of its temporary holder before the holder is destroyed,
         // so the tracker itself is kept.
-        DestroyObject(easyar_token);
+        DestroyObject(easyarTemp);
 
         ARCameraBaseBehaviour cm = ARBuilder.Instance.ARCameraBehaviours[0];
         cm.RenderReality = true;
@@ -162,7 +162,7 @@ public class GameManager : GameManagerBase
     protected void InitializeEarth()
     {
         Debug.Log(" InitializeEarth   begin!!");
-        GameObject ear = GameObject.Find("earth_temp");
+        GameObject earthTemp = GameObject.Find("earth_temp");
         earthDic.Clear();
 
         DestroyImmediate(generatedEarthGo);
@@ -170,7 +170,7 @@ public class GameManager : GameManagerBase
 
         // The default mode's prefab ships inside the scene object earth_temp. It is moved under
         // earthRoot and then earth_temp is destroyed at the end.
-        Transform defaultTransform = ear.transform.Find(AppConst.defaultMode);
+        Transform defaultTransform = earthTemp.transform.Find(AppConst.defaultMode);
         if (defaultTransform != null)
         {
             Transform earthTransform = earthRoot.transform.Find(AppConst.defaultMode);
@@ -198,12 +198,9 @@ public class GameManager : GameManagerBase
 
         foreach (KeyValuePair<string, List<string>> pair in ResourcesManager.Instance.modeDic)
         {
-            List<string> pathList = new List<string>();
-            List<string> sizeList = new List<string>();
             string mode = pair.Key;
-
-            pathList = pair.Value;
-            sizeList = ResourcesManager.Instance.modeSizeDic[mode];
+            List<string> pathList = pair.Value;
+            List<string> sizeList = ResourcesManager.Instance.modeSizeDic[mode];
 
             string prefab_path = pathList[0];
             string mode_prefab_path = Util.PersistentDataPath + pathList[0];
@@ -242,7 +239,7 @@ public class GameManager : GameManagerBase
 
                 Image img = go.transform.GetComponent<Image>();
                 img.sprite = Resources.Load<Sprite>("ui/mode" + objIndex);
-                if (!LanguageManager.Instance.GetLanguage().Equals("CN"))
+                if (!LanguageManager.Instance.GetLanguage().Equals(LanguageManager.LANGUAGE_CHINESE))
                 {
                     LanguageTexture lgt = go.AddComponent<LanguageTexture>();
                     lgt.filePath = "Assets/ARGlobe/BuildResources/EN_UI/mode" + objIndex + ".png";
@@ -270,22 +267,22 @@ public class GameManager : GameManagerBase
                 }
             }
 
-            RectTransform rect1 = modeContent.transform as RectTransform;
+            RectTransform contentRect = modeContent.transform as RectTransform;
             // The content height covers every button plus a trailing gap. With 3 buttons of 100:
             // 125 × 3 + 25 = 400.
-            rect1.sizeDelta = new Vector2(rect1.sizeDelta.x, ((ui_size.y + delta_y) * (objIndex + 1) + delta_y));
+            contentRect.sizeDelta = new Vector2(contentRect.sizeDelta.x, ((ui_size.y + delta_y) * (objIndex + 1) + delta_y));
 
             objIndex++;
 
             if(modeSelectBar.GetComponent<ModeSelectInput>() == null)
             {
-                ModeSelectInput msi = modeSelectBar.AddComponent<ModeSelectInput>();
+                modeSelectBar.AddComponent<ModeSelectInput>();
             }
 
             modeScrollbar.GetComponent<Scrollbar>().value = 1;
         }
 
-        DestroyObject(ear);
+        DestroyObject(earthTemp);
 
         Debug.Log(" InitializeEarth   successed!!");
     }
@@ -451,22 +448,22 @@ public class GameManager : GameManagerBase
         GameObject dimension2 = GameObject.Find("Dimension2");
         //clear children
         Transform[] transList = dimension2.GetComponentsInChildren<Transform>();
-        List<GameObject> temp = new List<GameObject>();
+        List<GameObject> toDestroy = new List<GameObject>();
         foreach (Transform t in transList)
         {
             if (t.gameObject != dimension2 && t.gameObject != rttCameraGo)
             {
-                temp.Add(t.gameObject);
+                toDestroy.Add(t.gameObject);
             }
 
         }
 
-        foreach (GameObject t in temp)
+        foreach (GameObject t in toDestroy)
         {
             DestroyImmediate(t);
         }
 
-        temp.Clear();
+        toDestroy.Clear();
 
         Resources.UnloadUnusedAssets();
 
@@ -489,8 +486,8 @@ public class GameManager : GameManagerBase
         descriptionIndex = index;
         Debug.Log("====descriptionIndex=" + descriptionIndex);
 
-        GameObject canvas = guiRoot.transform.Find("Canvas/PopUpPanel").gameObject;
-        GameObject textScrollview = canvas.transform.Find("TextScrollView").gameObject;
+        GameObject popUpPanel = guiRoot.transform.Find("Canvas/PopUpPanel").gameObject;
+        GameObject textScrollview = popUpPanel.transform.Find("TextScrollView").gameObject;
 
         //国家描述
         if (descriptionIndex < earthDataPath.descriptionPath.Count)
@@ -511,7 +508,7 @@ public class GameManager : GameManagerBase
                 TextAsset textAsset = ResourcesManager.Instance.LoadFileFromAssetBundle<TextAsset>(abName, assetName);
 
                 // Each bundle name is recorded once so ClearPopUpWindow can unload it. The value
-                // is the asset name, although the clear loop calls it manifestName.
+                // is the asset name.
                 if (!popupWindowRemoveableABDic.ContainsKey(abName))
                 {
                     popupWindowRemoveableABDic.Add(abName, assetName);
@@ -532,8 +529,8 @@ public class GameManager : GameManagerBase
                     Text t = content.GetComponent<Text>();
                     t.text = textAsset.text;
 
-                    RectTransform content_r_r = (RectTransform)content;
-                    StartCoroutine(AdjustTextPostion(textScrollview, content_r_r));
+                    RectTransform contentRect = (RectTransform)content;
+                    StartCoroutine(AdjustTextPostion(textScrollview, contentRect));
                 }
             }
 
@@ -617,7 +614,6 @@ public class GameManager : GameManagerBase
         foreach (KeyValuePair<string, string> pair in popupWindowRemoveableABDic)
         {
             string abName = pair.Key;
-            string manifestName = pair.Value;
 
             ResourcesManager.Instance.UnloadAssetBundle(abName);
         }
@@ -729,10 +725,10 @@ public class GameManager : GameManagerBase
     /// selectedGameObject中国家相关解说
     /// </summary>
     /// <param name="selectGo"></param>
-    /// <param name="flag"></param>
-    public void ShowPopUpWindow(GameObject selectGo, bool flag)
+    /// <param name="show"></param>
+    public void ShowPopUpWindow(GameObject selectGo, bool show)
     {
-        GameObject canvas = guiRoot.transform.Find("Canvas/PopUpPanel").gameObject;
+        GameObject popUpPanel = guiRoot.transform.Find("Canvas/PopUpPanel").gameObject;
 
         soundAudioGo = guiRoot.transform.Find("SoundAudio").gameObject;
         soundAudio = soundAudioGo.GetComponent<SoundAudio>();
@@ -742,7 +738,7 @@ public class GameManager : GameManagerBase
         DestroyImmediate(popUpAudioGo);
         popUpAudioGo = new GameObject("popUpAudioGo");
 
-        popUpAudioGo.transform.SetParent(canvas.transform);
+        popUpAudioGo.transform.SetParent(popUpPanel.transform);
         // On a freshly created GameObject this check always passes, so popUpWindowAudio is always
         // reassigned here.
         if (popUpAudioGo.GetComponent<PopUpWindowAudio>() == null)
@@ -750,10 +746,10 @@ public class GameManager : GameManagerBase
             popUpWindowAudio = popUpAudioGo.AddComponent<PopUpWindowAudio>();
         }
 
-        GameObject selectedGameObject = canvas.transform.Find("SelectedGameObject").gameObject;
-        GameObject countryGameObject = canvas.transform.Find("CountryGameObject").gameObject;
-        GameObject textScrollview = canvas.transform.Find("TextScrollView").gameObject;
-        soundAudioBtn = canvas.transform.Find("TextScrollView/Button_Sound").gameObject;
+        GameObject selectedGameObject = popUpPanel.transform.Find("SelectedGameObject").gameObject;
+        GameObject countryGameObject = popUpPanel.transform.Find("CountryGameObject").gameObject;
+        GameObject textScrollview = popUpPanel.transform.Find("TextScrollView").gameObject;
+        soundAudioBtn = popUpPanel.transform.Find("TextScrollView/Button_Sound").gameObject;
         // All popup sections start hidden and are switched on only when their data loads.
         soundAudioBtn.SetActive(false);
 
@@ -762,11 +758,11 @@ public class GameManager : GameManagerBase
         countryGameObject.SetActive(false);
         textScrollview.SetActive(false);
 
-        if (flag)
+        if (show)
         {
             if (selectGo != null)
             {
-                canvas.SetActive(true);
+                popUpPanel.SetActive(true);
 
                 earthDataPath = selectGo.GetComponent<EarthDataPath>();
                 LanguageManager.Instance.OperateEarthData(earthDataPath);
@@ -806,12 +802,9 @@ public class GameManager : GameManagerBase
 
                                 nationalFlagImage.sprite = flagSprite;
 
-                                float w = 650;
-                                float k = (float)(flagTexture.width) / (float)(flagTexture.height);
-                                float new_w = w;
+                                float new_w = 650;
                                 // Width is fixed at 650 and height keeps the flag's aspect ratio.
-                                // For example, a 300×200 flag becomes 650×433.3. k is computed but
-                                // not used.
+                                // For example, a 300×200 flag becomes 650×433.3.
                                 float new_h = flagTexture.height * new_w / flagTexture.width;
 
                                 RectTransform r_trans = (RectTransform)nationalFlagImage.transform;
@@ -976,11 +969,11 @@ public class GameManager : GameManagerBase
                                 rttCameraGo.transform.LookAt(rttCloneGo.transform.position + new Vector3(0, 0, 0));
                             }
 
-                            RectTransform qwe = selectedGameObject.transform as RectTransform;
+                            RectTransform selectedRect = selectedGameObject.transform as RectTransform;
 
                             // The texture matches the SelectedGameObject rect in UI units,
                             // truncated to int. A new texture is allocated on every popup.
-                            RenderTexture renderTexture = new RenderTexture((int)qwe.sizeDelta.x, (int)qwe.sizeDelta.y, 24);
+                            RenderTexture renderTexture = new RenderTexture((int)selectedRect.sizeDelta.x, (int)selectedRect.sizeDelta.y, 24);
                             renderTexture.antiAliasing = 1;
                             rttCamera.targetTexture = renderTexture;
 
@@ -991,12 +984,12 @@ public class GameManager : GameManagerBase
                             {
                                 rttCamera.backgroundColor = new Color(106 / 255f, 160 / 255f, 224 / 255f);
 
-                                GameObject weatherBackground = canvas.transform.Find("WeatherBackground").gameObject;
+                                GameObject weatherBackground = popUpPanel.transform.Find("WeatherBackground").gameObject;
                                 weatherBackground.SetActive(true);
                             }
                             else
                             {
-                                GameObject weatherBackground = canvas.transform.Find("WeatherBackground").gameObject;
+                                GameObject weatherBackground = popUpPanel.transform.Find("WeatherBackground").gameObject;
                                 weatherBackground.SetActive(false);
                             }
                         }
@@ -1055,8 +1048,8 @@ public class GameManager : GameManagerBase
                                 Text t = content.GetComponent<Text>();
                                 t.text = textAsset.text;
 
-                                RectTransform content_r_r = (RectTransform)content;
-                                StartCoroutine(AdjustTextPostion(textScrollview, content_r_r));
+                                RectTransform contentRect = (RectTransform)content;
+                                StartCoroutine(AdjustTextPostion(textScrollview, contentRect));
                             }
                         }
 
@@ -1090,11 +1083,11 @@ public class GameManager : GameManagerBase
                     }
 
 
-                    string auidoPath = earthDataPath.soundAudioPath;
-                    if (auidoPath.Length > 0)
+                    string soundPath = earthDataPath.soundAudioPath;
+                    if (soundPath.Length > 0)
                     {
-                        auidoPath = auidoPath.Replace("Assets/", string.Empty);
-                        string[] sArray = auidoPath.Split('.');
+                        soundPath = soundPath.Replace("Assets/", string.Empty);
+                        string[] sArray = soundPath.Split('.');
                         string abName = sArray[0].ToLowerInvariant();
                         string assetName = abName.Substring(abName.LastIndexOf("/") + 1);
 
@@ -1149,11 +1142,11 @@ public class GameManager : GameManagerBase
 
             //清除文本信息
             Transform content = textScrollview.transform.Find("Viewport/Content");
-            RectTransform content_r_r = (RectTransform)content;
+            RectTransform contentRect = (RectTransform)content;
             // The text content height and offset are reset so the next popup does not start
             // scrolled or sized from the previous text.
-            content_r_r.sizeDelta = new Vector2(content_r_r.sizeDelta.x, 0);
-            content_r_r.anchoredPosition = new Vector2(0, 0);
+            contentRect.sizeDelta = new Vector2(contentRect.sizeDelta.x, 0);
+            contentRect.anchoredPosition = new Vector2(0, 0);
 
             // Closing the popup stops all audio, destroys the audio holder, and unloads every
             // bundle recorded while it was open.
@@ -1167,7 +1160,7 @@ public class GameManager : GameManagerBase
             selectedGameObject.SetActive(false);
             countryGameObject.SetActive(false);
             textScrollview.SetActive(false);
-            canvas.SetActive(false);
+            popUpPanel.SetActive(false);
 
             
             earthRoot.SetActive(true);
@@ -1211,12 +1204,12 @@ public class GameManager : GameManagerBase
         }
     }
 
-    public void SelectedGoExhibition(GameObject rttCloneGo, bool flag)
+    public void SelectedGoExhibition(GameObject rttCloneGo, bool show)
     {
         GameObject gameStatePanel = guiRoot.transform.Find("Canvas/GameStatePanel").gameObject;
         GameObject exhibitionPanel = guiRoot.transform.Find("Canvas/ExhibitionPanel").gameObject;
 
-        if (flag)
+        if (show)
         {
             if (rttCloneGo != null && currentEarth.name != AppConst.ModeName_Country)
             {
@@ -1383,16 +1376,15 @@ public class GameManager : GameManagerBase
         Debug.Log(string.Format("截屏了一张照片: {0}", filename));
 
         //存储到相册
-        System.DateTime now = new System.DateTime();
-        now = System.DateTime.Now;
+        System.DateTime now = System.DateTime.Now;
         // The name uses day, hour, minute and second without zero padding or month. Different
         // times can therefore give the same name and overwrite an earlier file.
-        string dateTime = string.Format("image{0}{1}{2}{3}.png", now.Day, now.Hour, now.Minute, now.Second);
+        string fileName = string.Format("image{0}{1}{2}{3}.png", now.Day, now.Hour, now.Minute, now.Second);
 
         if (Application.platform == RuntimePlatform.Android)
         {
             string androidDir = string.Format("/sdcard/DCIM/ARPhoto");
-            string path = androidDir + "/" + dateTime;
+            string path = androidDir + "/" + fileName;
 
             if (!System.IO.Directory.Exists(androidDir))
             {
@@ -1407,7 +1399,7 @@ public class GameManager : GameManagerBase
         }
         else if (Application.platform == RuntimePlatform.IPhonePlayer)
         {
-            string path = Application.persistentDataPath + "/" + dateTime;
+            string path = Application.persistentDataPath + "/" + fileName;
             Debug.Log("photo_album_path=" + path);
 
             System.IO.File.WriteAllBytes(path, bytes);
@@ -1416,11 +1408,11 @@ public class GameManager : GameManagerBase
         return screenShot;
     }
 
-    public void Call_SendToUnity(string p)
+    public void Call_SendToUnity(string path)
     {
         using (AndroidJavaObject jo = new AndroidJavaObject("com.album.albumplugin.AlbumPlugin"))
         {
-            jo.Call("SendToUnity", p);
+            jo.Call("SendToUnity", path);
         }
     }
 
@@ -1463,29 +1455,29 @@ public class GameManager : GameManagerBase
     {
         // The mode prefab must contain a child named Sphere01. If it is missing, .gameObject
         // throws before the null check below.
-        GameObject el = earthRoot.transform.Find(earth.name + "/Sphere01").gameObject;
+        GameObject sphere = earthRoot.transform.Find(earth.name + "/Sphere01").gameObject;
 
         //添加box碰撞体
-        if (el != null)
+        if (sphere != null)
         {
-            Transform[] transList = el.GetComponentsInChildren<Transform>();
+            Transform[] transList = sphere.GetComponentsInChildren<Transform>();
 
-            // Starts at 1 to skip el itself, and only direct children get colliders, so they can
+            // Starts at 1 to skip sphere itself, and only direct children get colliders, so they can
             // be tapped. "youting" is excluded.
             for (int i = 1; i < transList.Length; i++)
             {
-                Transform t1 = transList[i];
+                Transform child = transList[i];
 
-                if (t1.parent == el.transform)
+                if (child.parent == sphere.transform)
                 {
-                    if (t1.name == "youting")
+                    if (child.name == "youting")
                     {
                         continue;
                     }
 
-                    if (t1.gameObject.GetComponent<BoxCollider>() == null)
+                    if (child.gameObject.GetComponent<BoxCollider>() == null)
                     {
-                        t1.gameObject.AddComponent<BoxCollider>();
+                        child.gameObject.AddComponent<BoxCollider>();
                     }
                 }
             }
@@ -1645,7 +1637,7 @@ public class GameManager : GameManagerBase
         }
     }
 
-    private void SwitchARTracker(bool flag)
+    private void SwitchARTracker(bool enable)
     {
     }
 
