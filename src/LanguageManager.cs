@@ -202,8 +202,6 @@ public class LanguageManager : MonoBehaviour
             return;
         }
 
-        EarthDataPath data = earthDataPath;
-
         earthDataPath.signAudioPath = earthDataPath.signAudioPath.Replace("/Resources", "/" + language);
 
 
@@ -250,9 +248,9 @@ public class LanguageManager : MonoBehaviour
 
                 if (key_.Equals(language))
                 {
-                    string used_state = value_[0];
+                    string downloadState = value_[0];
 
-                    if (used_state == "true")
+                    if (downloadState == "true")
                     {
                         isfinish = true;
                     }
@@ -310,8 +308,7 @@ public class LanguageManager : MonoBehaviour
             Debug.Log("====OperateCountryTextureEN()");
             string workingDirectory = Util.PersistentDataPath;
 
-            string path = string.Empty;
-            path = "Assets/ARGlobe/BuildResources/EN_UI/country text.jpg";
+            string path = "Assets/ARGlobe/BuildResources/EN_UI/country text.jpg";
 
             string assetPath = path.Replace("Assets/", string.Empty); //EN_UI/Resources/img.png  
 
@@ -319,17 +316,13 @@ public class LanguageManager : MonoBehaviour
 
             Debug.Log("path:" + path);
 
-            string curPath = assetPath.Replace("ARGlobe/BuildResources/", string.Empty);
-
-            string language_folder = curPath.Substring(0, curPath.IndexOf("/"));
-
-            string language_floder = GetLanguage() + "_UI";
+            string uiFolder = GetLanguage() + "_UI";
 
             //直接截取路径文件名作为key关键字
             string assetName = Path.GetFileNameWithoutExtension(path);
 
             //targetPath:/storage/sdcard0/ARGlobe/CN_UI/english_names/resources/us states.assetbundle
-            string targetPath = Path.Combine(Path.Combine(workingDirectory, language_floder), relativePath.ToLower() + ".assetbundle").Trim().Replace('\\', '/');
+            string targetPath = Path.Combine(Path.Combine(workingDirectory, uiFolder), relativePath.ToLower() + ".assetbundle").Trim().Replace('\\', '/');
 
             Debug.Log("assetName:" + assetName);
 
@@ -399,7 +392,7 @@ public class LanguageManager : MonoBehaviour
 
         string language_folder = curPath.Substring(0, curPath.IndexOf("/"));
 
-        string language_floder = GetLanguage() + "_UI";
+        string uiFolder = GetLanguage() + "_UI";
 
         Debug.Log("language_folder:" + language_folder);
 
@@ -407,7 +400,7 @@ public class LanguageManager : MonoBehaviour
         string assetName = Path.GetFileNameWithoutExtension(path);
 
         //targetPath:/storage/sdcard0/ARGlobe/CN_UI/english_names/resources/us states.assetbundle
-        string targetPath = Path.Combine(Path.Combine(workingDirectory, language_floder), relativePath.ToLower() + ".assetbundle").Trim().Replace('\\', '/');
+        string targetPath = Path.Combine(Path.Combine(workingDirectory, uiFolder), relativePath.ToLower() + ".assetbundle").Trim().Replace('\\', '/');
 
         Debug.Log("assetName:" + assetName);
 
@@ -455,8 +448,7 @@ public class LanguageManager : MonoBehaviour
         {
             local_xml.Load(filePath);
             
-            string fileName = "languages";
-            XmlNode xmlNode = local_xml.SelectSingleNode(fileName);
+            XmlNode xmlNode = local_xml.SelectSingleNode("languages");
 
             for (int i = 0; i < xmlNode.Attributes.Count; i++)
             {
@@ -505,20 +497,19 @@ public class LanguageManager : MonoBehaviour
 
         Stream stream = new MemoryStream(www.bytes);
         remote_xml.Load(stream);
-        string fileName2 = "languages";
 
-        XmlNode xmlNode2 = remote_xml.SelectSingleNode(fileName2);
-        for (int i = 0; i < xmlNode2.Attributes.Count; i++)
+        XmlNode remoteRoot = remote_xml.SelectSingleNode("languages");
+        for (int i = 0; i < remoteRoot.Attributes.Count; i++)
         {
-            if (xmlNode2.Attributes[i].Name == "version")
+            if (remoteRoot.Attributes[i].Name == "version")
             {
-                remote_ver = xmlNode2.Attributes[i].Value;
+                remote_ver = remoteRoot.Attributes[i].Value;
             }
         }
 
-        XmlNodeList xmlNodeList2 = xmlNode2.ChildNodes;
+        XmlNodeList remoteNodes = remoteRoot.ChildNodes;
 
-        foreach (XmlElement item in xmlNodeList2)
+        foreach (XmlElement item in remoteNodes)
         {
             if (item.Name == "language")
             {
@@ -585,7 +576,6 @@ public class LanguageManager : MonoBehaviour
     public void DeleteLanguage (string lang)
     {
         string dataPath = Util.PersistentDataPath;  //游戏数据电脑端目录。
-        string streamingAssetsPath = Util.GetStreamingAssetsPath();
 
         
 
@@ -625,12 +615,10 @@ public class LanguageManager : MonoBehaviour
     {
 
         string dataPath = Util.PersistentDataPath;  //游戏数据电脑端目录。
-        string streamingAssetsPath = Util.GetStreamingAssetsPath();
-        string url = Util.SourceWebUrl + AppConst.ResourcesVersion;  //游戏资源库目录。
         
-        string floder = lang + "_UI";
+        string uiFolder = lang + "_UI";
         //下载目录
-        string file_targetPath = Path.Combine(dataPath, floder).Trim().Replace('\\', '/');
+        string file_targetPath = Path.Combine(dataPath, uiFolder).Trim().Replace('\\', '/');
 
         string xml_name = lang.ToLower() + "_ui_files.xml";
         string xml_fileUrl = Path.Combine(Util.SourceWebUrl, xml_name).Trim().Replace('\\', '/');
@@ -665,21 +653,21 @@ public class LanguageManager : MonoBehaviour
                 {
                     Stream stream = new MemoryStream(www.bytes);
                     remote_xml.Load(stream);
-                    string fileName = "files";
-                    XmlNode xmlNode_1 = remote_xml.SelectSingleNode(fileName);
+                    string rootName = "files";
+                    XmlNode filesNode = remote_xml.SelectSingleNode(rootName);
 
-                    for (int i = 0; i < xmlNode_1.Attributes.Count; i++)
+                    for (int i = 0; i < filesNode.Attributes.Count; i++)
                     {
-                        if (xmlNode_1.Attributes[i].Name == "version")
+                        if (filesNode.Attributes[i].Name == "version")
                         {
-                            uiFile_ver = xmlNode_1.Attributes[i].Value;
+                            uiFile_ver = filesNode.Attributes[i].Value;
                         }
                     }
 
-                    XmlNodeList xmlNodeList_1 = xmlNode_1.ChildNodes;
+                    XmlNodeList fileNodes = filesNode.ChildNodes;
 
                     uiTotalSize = 0;
-                    foreach (XmlElement item in xmlNodeList_1)
+                    foreach (XmlElement item in fileNodes)
                     {
                         if (item.Name == "file")
                         {
@@ -714,11 +702,6 @@ public class LanguageManager : MonoBehaviour
                             string key_ = kvp.Key;
                             List<string> value_ = kvp.Value;
 
-                            string path_ = key_;
-                            string md5_ = value_[0];
-                            string size_ = value_[1];
-
-                            string file_url = path_;
                             string f_targetPath = (file_targetPath + "/" + key_).Trim();
 
                             //local_uiFileDic里面是本次需要操作的数据
@@ -732,15 +715,15 @@ public class LanguageManager : MonoBehaviour
                             }
                             else
                             {
-                                List<string> values_h = new List<string>();
+                                List<string> localValues = new List<string>();
 
-                                bool isLocalContains = localFileDic.TryGetValue(key_, out values_h);
+                                bool isLocalContains = localFileDic.TryGetValue(key_, out localValues);
 
                                 if (File.Exists(f_targetPath) && isLocalContains)
                                 {
-                                    string l_ver = value_[0];  //服务器
-                                    string r_ver = values_h[0];  //本地
-                                    if (l_ver != r_ver)
+                                    string serverMd5 = value_[0];
+                                    string localMd5 = localValues[0];
+                                    if (serverMd5 != localMd5)
                                     {
                                         if (!download_uiFileDic.ContainsKey(key_))
                                         {
@@ -770,7 +753,7 @@ public class LanguageManager : MonoBehaviour
 
                         //刷新本地版本信息文件
                         XmlDocument xmlDoc = new XmlDocument();
-                        XmlElement newRoot = xmlDoc.CreateElement(fileName);
+                        XmlElement newRoot = xmlDoc.CreateElement(rootName);
                         newRoot.SetAttribute("version", local_uiFile_ver);
 
                         //读XML文件 刷新得到的local_uiFileDic更新到本地文件 
@@ -779,13 +762,11 @@ public class LanguageManager : MonoBehaviour
                             string key_ = kvp.Key;
                             List<string> value_ = kvp.Value;
 
-                            string file_url = key_;
-
                             string md5 = value_[0];
                             string size = value_[1];
 
                             XmlElement newNode = xmlDoc.CreateElement("file");
-                            newNode.SetAttribute("path", file_url);
+                            newNode.SetAttribute("path", key_);
                             newNode.SetAttribute("md5", md5);
                             newNode.SetAttribute("size", size);
                             newRoot.AppendChild(newNode);
@@ -825,19 +806,11 @@ public class LanguageManager : MonoBehaviour
     private IEnumerator DownloadUIResourses(string lang)
     {
         string dataPath = Util.PersistentDataPath;  //游戏数据电脑端目录。
-        string streamingAssetsPath = Util.GetStreamingAssetsPath();
-        string url = Util.SourceWebUrl + AppConst.ResourcesVersion;  //游戏资源库目录。
 
 
-        string floder = lang + "_UI";
+        string uiFolder = lang + "_UI";
         //下载目录
-        string file_targetPath = Path.Combine(dataPath, floder).Trim().Replace('\\', '/');
-
-        string xml_name = lang.ToLower() + "_ui_files.xml";
-        string xml_fileUrl = Path.Combine(Util.SourceWebUrl, xml_name).Trim().Replace('\\', '/');
-        string xml_targetPath = Path.Combine(dataPath, xml_name).Trim().Replace('\\', '/');
-
-
+        string file_targetPath = Path.Combine(dataPath, uiFolder).Trim().Replace('\\', '/');
 
         bool failed = false;
         //读取资源文件
@@ -847,7 +820,7 @@ public class LanguageManager : MonoBehaviour
             List<string> value_ = item.Value;
 
             //资源下载URL
-            string f_url = Path.Combine(Util.SourceWebUrl, floder).Trim().Replace('\\', '/') + "/" + key_;
+            string f_url = Path.Combine(Util.SourceWebUrl, uiFolder).Trim().Replace('\\', '/') + "/" + key_;
             //资源的大小
             string size = value_[1];
             //资源下载目录
@@ -934,7 +907,7 @@ public class LanguageManager : MonoBehaviour
     /// </summary>
     /// <param name="Key">key关键字</param>
     /// <returns></returns>
-    public string GetText(string Key, string l)
+    public string GetText(string Key, string lang)
     {
         if (ed == null)
         {
@@ -945,11 +918,11 @@ public class LanguageManager : MonoBehaviour
         {
             if (Key == item.m_key)
             {
-                if (l == LANGUAGE_CHINESE)
+                if (lang == LANGUAGE_CHINESE)
                 {
                     return item.m_cn;
                 }
-                else if (l == LANGUAGE_ENGLISH)
+                else if (lang == LANGUAGE_ENGLISH)
                 {
                     return item.m_en;
                 }
@@ -968,8 +941,6 @@ public class LanguageManager : MonoBehaviour
         Debug.Log("#########GetTextData begin ");
 
         string dataPath = Util.PersistentDataPath;  //游戏数据电脑端目录。
-        string streamingAssetsPath = Util.GetStreamingAssetsPath();
-        string url = Util.SourceWebUrl + AppConst.ResourcesVersion;  //游戏资源库目录。
 
         string fileUrl = Path.Combine(Util.SourceWebUrl, "text.assetbundle").Trim().Replace('\\', '/');
         string targetPath = Path.Combine(dataPath, "text.assetbundle").Trim().Replace('\\', '/');
@@ -1039,10 +1010,6 @@ public class LanguageManager : MonoBehaviour
         Debug.Log("DownloadLanguageResource(" + lang + ") languageFileDic.count=" + languageFileDic.Count);
 
 
-        string dataPath = Util.PersistentDataPath;  //游戏数据电脑端目录。
-        string streamingAssetsPath = Util.GetStreamingAssetsPath();
-        string url = Util.SourceWebUrl + AppConst.ResourcesVersion;  //游戏资源库目录。
-
         // The file list left by the last refresh may be another language's.
         if (uiFileLanguage != lang)
         {
@@ -1081,10 +1048,8 @@ public class LanguageManager : MonoBehaviour
     /// <param name="version"></param>
     void SaveLanguageXml(string path, string version)
     {
-        string fileName = "languages";
-
         XmlDocument xmlDoc = new XmlDocument();
-        XmlElement newRoot = xmlDoc.CreateElement(fileName);
+        XmlElement newRoot = xmlDoc.CreateElement("languages");
         newRoot.SetAttribute("version", version);
 
         foreach (KeyValuePair<string, List<string>> kvp in localFileDic)
@@ -1092,12 +1057,11 @@ public class LanguageManager : MonoBehaviour
             string key_ = kvp.Key;
             List<string> value_ = kvp.Value;
 
-            string key = key_;
             string downloadstate_ = value_[0];
             string usestate_ = value_[1];
 
             XmlElement newNode = xmlDoc.CreateElement("language");
-            newNode.SetAttribute("simplify", key);
+            newNode.SetAttribute("simplify", key_);
             newNode.SetAttribute("downloadstate", downloadstate_);
             newNode.SetAttribute("usestate", usestate_);
             newRoot.AppendChild(newNode);
