@@ -41,10 +41,10 @@ public class GameManagerEarthMoon : GameManagerBase
 
     public void SetLookAtEarth()
     {
-        Transform sun = null;
-        if (SolarSystemDic.TryGetValue("earth", out sun))
+        Transform earth = null;
+        if (SolarSystemDic.TryGetValue("earth", out earth))
         {
-            currentSolarSystemLookAtGo = sun.gameObject;
+            currentSolarSystemLookAtGo = earth.gameObject;
         }
     }
 
@@ -108,14 +108,14 @@ public class GameManagerEarthMoon : GameManagerBase
                         // Starting pose of earth. ResetEarthPos puts it back from these values.
                         earth_pos_bak = child.position;
                         earth_rotation_bak = child.rotation;
-                        // ts1[0] is earth itself. Only nodes named earth or moon are kept, and a
+                        // earthTransforms[0] is earth itself. Only nodes named earth or moon are kept, and a
                         // second node with either name makes Add throw.
-                        Transform[] ts1 = child.GetComponentsInChildren<Transform>();
-                        for (int j = 0; j < ts1.Length; j++)
+                        Transform[] earthTransforms = child.GetComponentsInChildren<Transform>();
+                        for (int j = 0; j < earthTransforms.Length; j++)
                         {
-                            if (ts1[j].name == "earth" || ts1[j].name == "moon")
+                            if (earthTransforms[j].name == "earth" || earthTransforms[j].name == "moon")
                             {
-                                this.EarthMoonSystemDic.Add(ts1[j].name, ts1[j]);
+                                this.EarthMoonSystemDic.Add(earthTransforms[j].name, earthTransforms[j]);
                             }
 
                         }
@@ -191,7 +191,6 @@ public class GameManagerEarthMoon : GameManagerBase
         Transform earth = null;
         if (SolarSystemDic.TryGetValue("earth", out earth))
         {
-            Vector3 pos = earth.position;
             // Earth goes back to its saved starting pose.
             earth.position = earth_pos_bak;
             earth.rotation = earth_rotation_bak;
@@ -314,7 +313,6 @@ public class GameManagerEarthMoon : GameManagerBase
                 Transform moon = null;
                 if (EarthMoonSystemDic.TryGetValue("moon", out moon))
                 {
-                    Vector3 to = moon.position;
                     // The moon spins 10°/s and orbits earth at 30°/s, so one orbit takes 360/30 =
                     // 12 s.
                     moon.Rotate(0f, -10 * Time.deltaTime, 0, Space.Self);
@@ -344,12 +342,11 @@ public class GameManagerEarthMoon : GameManagerBase
         Transform sun = null;
         if (SolarSystemDic.TryGetValue("sun", out sun))
         {
-            Vector3 to = sun.position;
             Transform earth = null;
             if (SolarSystemDic.TryGetValue("earth", out earth))
             {
                 // 10°/s around the sun's forward axis, so one revolution takes 36 s.
-                earth.RotateAround(to, sun.forward, -10.0f * Time.deltaTime);
+                earth.RotateAround(sun.position, sun.forward, -10.0f * Time.deltaTime);
             }
         }
     }
@@ -362,8 +359,6 @@ public class GameManagerEarthMoon : GameManagerBase
         Transform sun = null;
         if (SolarSystemDic.TryGetValue("sun", out sun))
         {
-
-            Vector3 to = sun.position;
             Transform earth = null;
             if (SolarSystemDic.TryGetValue("earth", out earth))
             {
@@ -406,15 +401,15 @@ public class GameManagerEarthMoon : GameManagerBase
                 // Reset to 0 instead of subtracting 0.2, so leftover time is dropped and frames
                 // are at least 0.2 s apart.
                 time = 0;
-                Image imagea = animation.transform.GetComponent<Image>();
-                if (imagea == null)
+                Image image = animation.transform.GetComponent<Image>();
+                if (image == null)
                 {
                     return;
                 }
                 // The current sprite must already be set, because its type chooses what
                 // Resources.Load returns.
-                imagea.sprite = Resources.Load("ui/earthmoon_animation/" + animation_index + "/" + frameList[exhibitionButtonFrame], imagea.sprite.GetType()) as Sprite;
-                imagea.SetNativeSize();
+                image.sprite = Resources.Load("ui/earthmoon_animation/" + animation_index + "/" + frameList[exhibitionButtonFrame], image.sprite.GetType()) as Sprite;
+                image.SetNativeSize();
                 exhibitionButtonFrame++;
                 if (exhibitionButtonFrame >= frameList.Length)
                 {
@@ -526,37 +521,37 @@ public class GameManagerEarthMoon : GameManagerBase
 
 
     /// <summary>
-    /// 显示进度条窗口 btn_index：按钮序列号，flag：开关标志
+    /// 显示进度条窗口 btn_index：按钮序列号，show：开关标志
     /// </summary>
     GameObject animation;
     int descriptionIndex = 0;//当前要显示的解说
     /// <summary>
-    /// btn_index picks the child animation1 or animation2. flag false closes the popup and shows
+    /// btn_index picks the child animation1 or animation2. show false closes the popup and shows
     /// the 3D scene again.
     /// </summary>
-    public void ShowPopUpWindow2(int btn_index, bool flag)
+    public void ShowPopUpWindow2(int btn_index, bool show)
     {
-        GameObject obj = guiRoot.transform.Find("Canvas/PopUpPanel2").gameObject;
-        GameObject descriptionScroll = obj.transform.Find("TextScrollView").gameObject;//解说词
+        GameObject popUpPanel = guiRoot.transform.Find("Canvas/PopUpPanel2").gameObject;
+        GameObject descriptionScroll = popUpPanel.transform.Find("TextScrollView").gameObject;//解说词
         //init
         GameObject.DestroyImmediate(popUpAudioGo);//把之前弄出来的销毁
         // Rebuilt on every call, so audio from an earlier popup goes away with its old holder.
         popUpAudioGo = new GameObject("popUpAudioGo");
-        popUpAudioGo.transform.SetParent(obj.transform);
+        popUpAudioGo.transform.SetParent(popUpPanel.transform);
         // A new object only carries a Transform, so the component is always added here.
         if (popUpAudioGo.GetComponent<PopUpWindowAudio>() == null)
         {
             popUpWindowAudio = popUpAudioGo.AddComponent<PopUpWindowAudio>();
         }
 
-        soundAudioBtn = obj.transform.Find("TextScrollView/Button_Sound").gameObject;
+        soundAudioBtn = popUpPanel.transform.Find("TextScrollView/Button_Sound").gameObject;
         // Both start hidden and are shown only once their text or audio loads.
         soundAudioBtn.SetActive(false);
         descriptionScroll.SetActive(false);
-        if (flag)
+        if (show)
         {
-            animation = obj.transform.Find("animation" + btn_index).gameObject;
-            obj.SetActive(true);
+            animation = popUpPanel.transform.Find("animation" + btn_index).gameObject;
+            popUpPanel.SetActive(true);
             earthDataPath = animation.GetComponent<EarthDataPath>();
             if (earthDataPath != null)
             {
@@ -570,8 +565,8 @@ public class GameManagerEarthMoon : GameManagerBase
                     // Example: "Assets/Audio/Earth.mp3" becomes resPath "audio/earth" and prefab
                     // "earth". Every "Assets/" is removed, and the split cuts at the first dot.
                     path = path.Replace("Assets/", string.Empty);
-                    string[] directories = path.Split('.');
-                    string resPath = directories[0].ToLowerInvariant();
+                    string[] parts = path.Split('.');
+                    string resPath = parts[0].ToLowerInvariant();
                     string prefab = resPath.Substring(resPath.LastIndexOf("/") + 1);
 
 
@@ -599,8 +594,8 @@ public class GameManagerEarthMoon : GameManagerBase
                     if (path.Length > 0)
                     {
                         path = path.Replace("Assets/", string.Empty);
-                        string[] directories = path.Split('.');
-                        string resPath = directories[0].ToLowerInvariant();
+                        string[] parts = path.Split('.');
+                        string resPath = parts[0].ToLowerInvariant();
                         string prefab = resPath.Substring(resPath.LastIndexOf("/") + 1);
                         TextAsset text = UnityAllSceneSingleton<ResourcesManager>.Instance.LoadFileFromAssetBundle<TextAsset>(resPath, prefab);
                         if (!popupWindowRemoveableABDic.ContainsKey(resPath))
@@ -628,8 +623,8 @@ public class GameManagerEarthMoon : GameManagerBase
                     if (path.Length > 0)
                     {
                         path = path.Replace("Assets/", string.Empty);
-                        string[] directories = path.Split('.');
-                        string resPath = directories[0].ToLowerInvariant();
+                        string[] parts = path.Split('.');
+                        string resPath = parts[0].ToLowerInvariant();
                         string prefab = resPath.Substring(resPath.LastIndexOf("/") + 1);
                         // The callback can run after the popup has closed. By then
                         // popUpWindowAudio is null and SetManualAudioButton returns early.
@@ -670,7 +665,7 @@ public class GameManagerEarthMoon : GameManagerBase
                 animation.SetActive(false);
                 animation = null;
             }
-            obj.SetActive(false);
+            popUpPanel.SetActive(false);
             earthRoot.SetActive(true);
 
         }
@@ -695,10 +690,9 @@ public class GameManagerEarthMoon : GameManagerBase
         GameObject.DestroyImmediate(popUpWindowAudio);
         popUpWindowAudio = null;
 
-        foreach (KeyValuePair<string, string> gameObject in popupWindowRemoveableABDic)
+        foreach (KeyValuePair<string, string> entry in popupWindowRemoveableABDic)
         {
-            string resPath = gameObject.Key;
-            string prefab = gameObject.Value;
+            string resPath = entry.Key;
             // Unloading only needs the bundle path. The asset name is not used.
             UnityAllSceneSingleton<ResourcesManager>.Instance.UnloadAssetBundle(resPath);
         }
