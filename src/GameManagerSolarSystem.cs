@@ -108,20 +108,20 @@ public class GameManagerSolarSystem : GameManagerBase
                 {
                     continue;
                 }
-                // ts1[0] is the child itself. Any active descendant that has children is added
+                // descendants[0] is the child itself. Any active descendant that has children is added
                 // under its own name, not only direct children.
-                Transform[] ts1 = child.GetComponentsInChildren<Transform>();
-                if(ts1.Length > 1)
+                Transform[] descendants = child.GetComponentsInChildren<Transform>();
+                if(descendants.Length > 1)
                 {
-                    Transform element = ts1[0];
+                    Transform element = descendants[0];
                     this.SolarSystemDic.Add(element.name, element);
                     if(element.name == "earth")
                     {
                         // Every descendant of earth below earth itself goes into
                         // EarthMoonSystemDic. A repeated name makes Add throw.
-                        for (int j = 1; j < ts1.Length; j++)
+                        for (int j = 1; j < descendants.Length; j++)
                         {
-                            this.EarthMoonSystemDic.Add(ts1[j].name, ts1[j]);
+                            this.EarthMoonSystemDic.Add(descendants[j].name, descendants[j]);
                         }
                     }
                 }
@@ -143,8 +143,7 @@ public class GameManagerSolarSystem : GameManagerBase
         {
             GameObject go = earthRoot.transform.Find(AppConst.ModeName_SolarSystem + "/center_point" + (i + 1)).gameObject;
             Transform element = entry.Value;
-            float radius = 0;
-            radius = Vector3.Distance(go.transform.localPosition, element.localPosition);
+            float radius = Vector3.Distance(go.transform.localPosition, element.localPosition);
             TrollDrawLine tdl = go.GetComponent<TrollDrawLine>();
             if (tdl != null)
             {
@@ -204,9 +203,7 @@ public class GameManagerSolarSystem : GameManagerBase
             List<GameObject> goList = new List<GameObject>();
             foreach (KeyValuePair<string, Transform> entry in SolarSystemDic)
             {
-                Transform element = entry.Value;
-                GameObject go = element.gameObject;
-                goList.Add(go);
+                goList.Add(entry.Value.gameObject);
             }
             // Subscribers get the list before the first entry is selected.
             OnSendGameObject(goList);
@@ -270,14 +267,14 @@ public class GameManagerSolarSystem : GameManagerBase
                 if (element.name != "sun")
                 {
                     // 100°/s, so each body turns once every 3.6 s. Venus spins the opposite way.
-                    float speed1 = 10 * 10f;
+                    float spinSpeed = 10 * 10f;
                     if (element.name == "venus")
                     {
-                        element.Rotate(0, 0, speed1 * Time.deltaTime, Space.Self);
+                        element.Rotate(0, 0, spinSpeed * Time.deltaTime, Space.Self);
                     }
                     else
                     {
-                        element.Rotate(0, 0, -speed1 * Time.deltaTime, Space.Self);
+                        element.Rotate(0, 0, -spinSpeed * Time.deltaTime, Space.Self);
                     }
                 }
                 //公转

@@ -68,10 +68,10 @@ public class GameStatePanelInput : MonoBehaviour
 
             // Fallback prompt, used when LanguageManager returns null or empty for key "1015".
             string text = "是否返回主界面";
-            string text2 = LanguageManager.Instance.GetText("1015", LanguageManager.Instance.GetLanguage());
-            if (!string.IsNullOrEmpty(text2))
+            string localized = LanguageManager.Instance.GetText("1015", LanguageManager.Instance.GetLanguage());
+            if (!string.IsNullOrEmpty(localized))
             {
-                text = text2;
+                text = localized;
             }
 
             gameObject.AddComponent<GUIMessageBoxManager>();
@@ -187,10 +187,10 @@ public class GameStatePanelInput : MonoBehaviour
             if (Input.GetKeyDown(KeyCode.Escape))
             {
                 string text = "是否返回主界面";
-                string text2 = LanguageManager.Instance.GetText("1015", LanguageManager.Instance.GetLanguage());
-                if (!string.IsNullOrEmpty(text2))
+                string localized = LanguageManager.Instance.GetText("1015", LanguageManager.Instance.GetLanguage());
+                if (!string.IsNullOrEmpty(localized))
                 {
-                    text = text2;
+                    text = localized;
                 }
 
                 gameObject.AddComponent<GUIMessageBoxManager>();
@@ -222,7 +222,7 @@ public class GameStatePanelInput : MonoBehaviour
     {
         // The message box is closed before the scene change starts.
         GUIMessageBoxManager.Instance.Close();
-        StartCoroutine(UnityAllSceneSingleton<SceneMgr>.Instance.ChangeScene("SceneMainMenu", true));
+        StartCoroutine(UnityAllSceneSingleton<SceneMgr>.Instance.ChangeScene(AppConst.SceneMainMenu, true));
     }
 
     /// <summary>

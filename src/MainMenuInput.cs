@@ -75,15 +75,15 @@ public class MainMenuInput : MonoBehaviour
         if (Application.platform == RuntimePlatform.Android && Input.GetKeyDown(KeyCode.Escape))
         {
             // Built-in Chinese text is used when language entry 1016 is missing or empty.
-            string _message = "是否退出";
-            _message = _message + AppConst.AppName_CN + "?";
-            string message = LanguageManager.Instance.GetText("1016", LanguageManager.Instance.GetLanguage());
-            if (!string.IsNullOrEmpty(message))
+            string message = "是否退出";
+            message = message + AppConst.AppName_CN + "?";
+            string localized = LanguageManager.Instance.GetText("1016", LanguageManager.Instance.GetLanguage());
+            if (!string.IsNullOrEmpty(localized))
             {
-                _message = message;
+                message = localized;
             }
-            GUIMessageBoxManager messagebox = this.gameObject.AddComponent<GUIMessageBoxManager>();
-            GUIMessageBoxManager.Instance.Show(new Vector2(0.0f, 0.0f), new Vector2(800f, 300f), _message,
+            this.gameObject.AddComponent<GUIMessageBoxManager>();
+            GUIMessageBoxManager.Instance.Show(new Vector2(0.0f, 0.0f), new Vector2(800f, 300f), message,
             delegate { exit(); },
             delegate { GUIMessageBoxManager.Instance.Close(); },
             2);
@@ -200,7 +200,7 @@ public class MainMenuInput : MonoBehaviour
         }
     }
 
-    private void SwitchBgmButton(GameObject sender, bool flag)
+    private void SwitchBgmButton(GameObject sender, bool showOn)
     {
         GameObject on = null;
         // includeInactive is true so the hidden On image is still found. The last image named On
@@ -213,7 +213,7 @@ public class MainMenuInput : MonoBehaviour
                 on = image.gameObject;
             }
         }
-        if (flag)
+        if (showOn)
         {
             on.SetActive(true);
         }

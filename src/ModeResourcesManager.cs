@@ -113,7 +113,7 @@ public class ModeResourcesManager : MonoBehaviour {
 				{
 					//这个是最新的，会发生变化的文件服务器的数据
 					string latestVersionResFileName = keyPair.Key;
-					List<string> remoteMD5File		= keyPair.Value;
+					List<string> remoteFileInfo		= keyPair.Value;
 
 					if (string.IsNullOrEmpty (latestVersionResFileName))
 						continue;
@@ -123,21 +123,19 @@ public class ModeResourcesManager : MonoBehaviour {
 					string fileSize = string.Empty;
 					long fileSizeLong = 0;
 					//如果md5不是空字符串，则表示这是压缩包形式，否则不是压缩包
-					if (remoteMD5File[0] == string.Empty)
+					if (remoteFileInfo[0] == string.Empty)
 					{
 						url = latestVersionResFileName;	
-						fileSize = remoteMD5File[3];
+						fileSize = remoteFileInfo[3];
 						// long.Parse throws on a non-numeric size string, which aborts the whole
 						// calculation.
-						fileSizeLong = long.Parse(remoteMD5File[3]);
+						fileSizeLong = long.Parse(remoteFileInfo[3]);
 					} 
 					else
 					{
-						string temp = latestVersionResFileName.Substring(0,latestVersionResFileName.LastIndexOf (remoteMD5File[0])) + remoteMD5File[0];
-						string zipFile = temp + ".zip";
-						url = zipFile;
-						fileSize = remoteMD5File[1];
-						fileSizeLong = long.Parse(remoteMD5File[1]);
+						url = latestVersionResFileName.Substring(0,latestVersionResFileName.LastIndexOf (remoteFileInfo[0])) + remoteFileInfo[0] + ".zip";
+						fileSize = remoteFileInfo[1];
+						fileSizeLong = long.Parse(remoteFileInfo[1]);
 					}
 
 					// A url that an earlier item matched is listed once.
@@ -230,9 +228,7 @@ public class ModeResourcesManager : MonoBehaviour {
 
 	public bool IsDownFinish()
 	{
-		int count = finishDownloadCount;
-		int totalCount = totalDownloadCount;
-		return count >= totalCount;
+		return finishDownloadCount >= totalDownloadCount;
 	}
 
 	/// <summary>
@@ -253,8 +249,7 @@ public class ModeResourcesManager : MonoBehaviour {
 		Debug.Log ("开始WWW下载: url=" + url);
 		float startTime = Time.realtimeSinceStartup, elapsedTime = 0, timeOut = 0;
 
-		string f_url = url;
-		WWW www = new WWW (f_url);
+		WWW www = new WWW (url);
 
 		// Progress is converted to bytes using the listed size; if that estimate stays the same
 		// for 30 s, the request is abandoned (disposed) and its key queued again.
@@ -294,7 +289,7 @@ public class ModeResourcesManager : MonoBehaviour {
 			if (www.error == null) 
 			{
 				elapsedTime = Time.realtimeSinceStartup - startTime;
-				Debug.Log ("下载成功:" + f_url + "  cost :" + elapsedTime + " seconds");
+				Debug.Log ("下载成功:" + url + "  cost :" + elapsedTime + " seconds");
 
 				//判断是否存在文件夹？存在就保存数据，不存在就创建文件夹（Unity引擎可以进行文件夹的创建，这点很好）
 				string direc = Path.GetDirectoryName (dataPath);
@@ -304,7 +299,7 @@ public class ModeResourcesManager : MonoBehaviour {
 				}
 
 				//如果文件名是以.zip结尾，则压入队列中，等待处理数据
-				if (f_url.EndsWith (".zip")) 
+				if (url.EndsWith (".zip")) 
 				{
 					//这是一个数据结构，里面存储的是压缩文件的路径和数据流
 					ZipFileData zipData = new ZipFileData (dataPath.Replace (".zip", string.Empty), new MemoryStream (www.bytes));
@@ -330,7 +325,7 @@ public class ModeResourcesManager : MonoBehaviour {
 			} 
 			else 
 			{
-				Debug.Log ("www err=" + www.error + " f_url=" + f_url);
+				Debug.Log ("www err=" + www.error + " url=" + url);
 				downLoadList.Add (keyInList);
 				downloadingDic.Remove (url);
 			}

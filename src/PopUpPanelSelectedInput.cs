@@ -100,13 +100,13 @@ public class PopUpPanelSelectedInput : MonoBehaviour
             float speed = 2f;
             if (Input.GetMouseButton(0))
             {
-                float xx = Input.GetAxis("Mouse X") * speed;
-                float yy = Input.GetAxis("Mouse Y") * speed;
+                float mouseX = Input.GetAxis("Mouse X") * speed;
+                float mouseY = Input.GetAxis("Mouse Y") * speed;
                 // Only mostly horizontal drags rotate, around world up through the clone. Vertical
                 // motion is ignored.
-                if (Mathf.Abs(xx) > Mathf.Abs(yy))
+                if (Mathf.Abs(mouseX) > Mathf.Abs(mouseY))
                 {
-                    rttCameraGo.transform.RotateAround(rttCloneGo.transform.position, Vector3.up, xx);
+                    rttCameraGo.transform.RotateAround(rttCloneGo.transform.position, Vector3.up, mouseX);
                 }
             }
             else
@@ -173,16 +173,16 @@ public class PopUpPanelSelectedInput : MonoBehaviour
 
                 // Each frame zooms one fixed step by the sign of the change, not its size.
                 // Pinching in zooms out.
-                float distance = newDis - oldDis;
+                float offset = newDis - oldDis;
                 Camera rttCamera = rttCameraGo.GetComponent<Camera>();
-                if (distance < 0)
+                if (offset < 0)
                 {
                     if (rttCamera.fieldOfView <= 80)
                         rttCamera.fieldOfView += 2f;
                     if (rttCamera.orthographicSize <= 20)
                         rttCamera.orthographicSize += 0.5f;
                 }
-                if (distance > 0)
+                if (offset > 0)
                 {
                     if (rttCamera.fieldOfView > 30f)
                         rttCamera.fieldOfView -= 2f;

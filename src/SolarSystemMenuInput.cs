@@ -35,7 +35,7 @@ public class SolarSystemMenuInput : MonoBehaviour
         Image[] images = icon_root.GetComponentsInChildren<Image>();
         // Name images pair with icons by index, so names needs at least as many Image children as
         // icons.
-        Image[] texts = name_root.GetComponentsInChildren<Image>();
+        Image[] nameImages = name_root.GetComponentsInChildren<Image>();
         RectTransform barRtf = bar.transform as RectTransform;
         // With maxScale 1.3 and 5 icons, the step is 0.26. The list becomes 1.04, then 0.8 for the
         // rest, because each later value is clamped to minScale.
@@ -73,7 +73,7 @@ public class SolarSystemMenuInput : MonoBehaviour
             rtf.anchoredPosition = new Vector2(dis + (i + 0.5f) * step, oldPostion[i].y);
             oldPostion[i] = rtf.anchoredPosition;
 
-            GameObject textItem = texts[i].gameObject;
+            GameObject textItem = nameImages[i].gameObject;
             RectTransform textRtf = textItem.transform as RectTransform;
             // The name sits half an icon height below the icon centre, raised by 20.
             textRtf.anchoredPosition = new Vector2(rtf.anchoredPosition.x, rtf.anchoredPosition.y - rtf.sizeDelta.y / 2f + 20f);
@@ -81,8 +81,8 @@ public class SolarSystemMenuInput : MonoBehaviour
 
         // The list arrives later through this event. Its order must match the icon order.
         GameManagerSolarSystem.Instance.SendGameObject += new GameManagerSolarSystem.SendGameObjectEventHandler(ReceiveGameObjectList);
-        float endTime = Time.realtimeSinceStartup - startTime;
-        Debug.Log(" SolarSystemMenuInput  Start  " + endTime + " seconds");
+        float elapsedTime = Time.realtimeSinceStartup - startTime;
+        Debug.Log(" SolarSystemMenuInput  Start  " + elapsedTime + " seconds");
 
     }
 
@@ -118,10 +118,7 @@ public class SolarSystemMenuInput : MonoBehaviour
         if (currentSelectedItem != null)
         {
             int currentIndex = itemsList.IndexOf(currentSelectedItem);
-            GameObject _go = GameObjctList[currentIndex];
-
-
-            GameManagerSolarSystem.Instance.SelectedSolarSystemOnBar(_go);
+            GameManagerSolarSystem.Instance.SelectedSolarSystemOnBar(GameObjctList[currentIndex]);
         }
 
 
@@ -159,11 +156,11 @@ public class SolarSystemMenuInput : MonoBehaviour
                 uidepthList[i].SetOrder(0);
                 // Scale depends on distance from the hovered icon. The distance never exceeds
                 // count − 1, and scaleList has count entries.
-                float _scale = scaleList[Mathf.Abs(hitIndex - i)];
+                float scale = scaleList[Mathf.Abs(hitIndex - i)];
                 RectTransform rt = itemsList[i].transform as RectTransform;
-                rt.localScale = new Vector3(_scale, _scale, minScale);
+                rt.localScale = new Vector3(scale, scale, minScale);
                 // A scale below 1 lowers the icon. For example, 0.8 gives (0.8 − 1) × 30 = −6.
-                rt.anchoredPosition = new Vector2(oldPostion[i].x, oldPostion[i].y + (_scale - 1) * jumpDistance);
+                rt.anchoredPosition = new Vector2(oldPostion[i].x, oldPostion[i].y + (scale - 1) * jumpDistance);
             }
         }
 

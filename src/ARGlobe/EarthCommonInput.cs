@@ -32,7 +32,7 @@ namespace ARGlobe
 
         void Start()
         {               
-            float t1 = Time.realtimeSinceStartup;
+            float startTime = Time.realtimeSinceStartup;
 
             if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)  //android, IPhonePlayer
             {
@@ -43,9 +43,9 @@ namespace ARGlobe
                 controlType = ControlType.mouseControl;
             }
 
-            float t2 = Time.realtimeSinceStartup - t1;
+            float elapsedTime = Time.realtimeSinceStartup - startTime;
 
-            Debug.Log(" EarthCommonInput  Start  " + t2 + " seconds");
+            Debug.Log(" EarthCommonInput  Start  " + elapsedTime + " seconds");
         }
 
         void Update()
@@ -91,7 +91,7 @@ namespace ARGlobe
                 else
                 {
                     //scroll
-                    Camera component = GameManager.Instance.earthCameraGo.GetComponent<Camera>();
+                    Camera earthCamera = GameManager.Instance.earthCameraGo.GetComponent<Camera>();
 
                     if (Input.GetAxis("Mouse ScrollWheel") < 0)
                     {
@@ -99,26 +99,26 @@ namespace ARGlobe
                         // either projection. Each wheel tick steps 2 degrees and 0.5 units. The
                         // limit is checked before adding, so the value can pass it once: 90
                         // becomes 92 and 20 becomes 20.5.
-                        if (component.fieldOfView <= 90)
+                        if (earthCamera.fieldOfView <= 90)
                         {
-                            component.fieldOfView += 2;
+                            earthCamera.fieldOfView += 2;
                         }
-                        if (component.orthographicSize <= 20)
+                        if (earthCamera.orthographicSize <= 20)
                         {
-                            component.orthographicSize += 0.5f;
+                            earthCamera.orthographicSize += 0.5f;
                         }
                     }
                     if (Input.GetAxis("Mouse ScrollWheel") > 0)
                     {
                         // Zooming in stops once field of view is 20 or below; from an even start
                         // such as 60 the floor is exactly 20. Orthographic size can drop to 0.5.
-                        if (component.fieldOfView > 20)
+                        if (earthCamera.fieldOfView > 20)
                         {
-                            component.fieldOfView -= 2;
+                            earthCamera.fieldOfView -= 2;
                         }
-                        if (component.orthographicSize >= 1)
+                        if (earthCamera.orthographicSize >= 1)
                         {
-                            component.orthographicSize -= 0.5f;
+                            earthCamera.orthographicSize -= 0.5f;
                         }
                     }
                 }
@@ -207,29 +207,29 @@ namespace ARGlobe
                     float newDistance = Vector2.Distance(fingurTmp1.position, fingurTmp2.position);
                     float offset = newDistance - oldDistance;
 
-                    Camera component = GameManager.Instance.earthCameraGo.GetComponent<Camera>();
+                    Camera earthCamera = GameManager.Instance.earthCameraGo.GetComponent<Camera>();
                     // Only the sign of the distance change counts; each frame zooms by one fixed
                     // step however far the fingers moved.
                     if (offset < 0)
                     {
-                        if (component.fieldOfView <= 90)
+                        if (earthCamera.fieldOfView <= 90)
                         {
-                            component.fieldOfView += 2;
+                            earthCamera.fieldOfView += 2;
                         }
-                        if (component.orthographicSize <= 20)
+                        if (earthCamera.orthographicSize <= 20)
                         {
-                            component.orthographicSize += 0.5f;
+                            earthCamera.orthographicSize += 0.5f;
                         }
                     }
                     if (offset > 0)
                     {
-                        if (component.fieldOfView > 20)
+                        if (earthCamera.fieldOfView > 20)
                         {
-                            component.fieldOfView -= 2;
+                            earthCamera.fieldOfView -= 2;
                         }
-                        if (component.orthographicSize >= 1)
+                        if (earthCamera.orthographicSize >= 1)
                         {
-                            component.orthographicSize -= 0.5f;
+                            earthCamera.orthographicSize -= 0.5f;
                         }
                     }
 
