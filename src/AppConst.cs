@@ -98,7 +98,7 @@ public class AppConst
     /// Center, up and down each take six angles from 0 to 300 in 60-degree steps; with
     /// ImageTarget_cove that makes 19 entries, numbered 0 to 18.
     /// </summary>
-    public enum ImagetTargetName
+    public enum ImageTargetName
     {
         ImageTarget_cove,
         ImageTarget_center0,

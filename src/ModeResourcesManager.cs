@@ -386,7 +386,7 @@ public class ModeResourcesManager : MonoBehaviour {
 			Directory.CreateDirectory (targetDirection);
 		}
 		
-		ShapZipUtil.ExtractZipFile (stream, targetDirection, AppConst.ZipPwd, ProgressHandlerFun, 0.1,CompletedFileHandlerFun);
+		SharpZipUtil.ExtractZipFile (stream, targetDirection, AppConst.ZipPwd, ProgressHandlerFun, 0.1,CompletedFileHandlerFun);
 
 		if (stream != null) 
 		{

@@ -6,7 +6,7 @@ using ICSharpCode.SharpZipLib.Zip;
 /// <summary>
 /// 用 SharpZipLib 解压带密码的 zip 数据流到指定目录。
 /// </summary>
-public static class ShapZipUtil
+public static class SharpZipUtil
 {
     /// <summary>
     /// 解压 stream 到 folder（覆盖已有文件），progress 每 interval 秒报告一次进度，completed 在每个文件完成时调用。
