@@ -16,10 +16,8 @@ public class DownloadInfoXML : MonoBehaviour {
         Debug.Log("AppConst.BuildVersion = " + AppConst.BuildVersion);
     }
     IEnumerator WWWDownloadInfo(string url)    {
-		string dataPath = Util.PersistentDataPath;
 		float startTime= Time.realtimeSinceStartup;
         float elapsedTime= 0.0f;
-        float timeOut = 0.0f;
 
         using (WWW www = new WWW(url))
         {

@@ -22,7 +22,7 @@ public class LanguageButtonManger : MonoBehaviour {
 
     // Use this for initialization
     void Start () {  
-        if (gameObject.name != "CN")
+        if (gameObject.name != LanguageManager.LANGUAGE_CHINESE)
         {
             // Index 1 skips the bar's own Image (the first one found) and takes its child fill
             // image; this needs at least two Images.
@@ -42,7 +42,7 @@ public class LanguageButtonManger : MonoBehaviour {
             btn.onClick.AddListener(delegate () { OnClick(btn.gameObject); });
         }
 
-        if (gameObject.name != "CN")
+        if (gameObject.name != LanguageManager.LANGUAGE_CHINESE)
         {
             if (LanguageManager.Instance.IsLanguageDownloaded(gameObject.name))
             {
@@ -100,24 +100,24 @@ public class LanguageButtonManger : MonoBehaviour {
             Debug.Log("none");
         }
     } 
-    private void SetButtonInteractable(bool flag)
+    private void SetButtonInteractable(bool interactable)
     {
         foreach (Transform child in childrenTrans)
         {
             if (child.name.Equals(gameObject.name))
             {
                 Button button = child.GetComponent<Button>();
-                button.interactable = flag;
+                button.interactable = interactable;
             }
         }
     }
-    public void ShowSelectFlag(bool flag)
+    public void ShowSelectFlag(bool show)
     {
         foreach (Transform child in childrenTrans)
         {
             if (child.name.Equals(ChildrenName.used.ToString()))
             {
-                child.gameObject.SetActive(flag);              
+                child.gameObject.SetActive(show);              
             }
         }
     }
@@ -153,7 +153,7 @@ public class LanguageButtonManger : MonoBehaviour {
     /// </summary>
     private void Update()
     {
-        if (gameObject.name != "CN")
+        if (gameObject.name != LanguageManager.LANGUAGE_CHINESE)
         {
             if (LanguageManager.Instance.IsLanguageDownloaded(gameObject.name))
             {

@@ -33,15 +33,13 @@ public class LanguagePanelManager : MonoBehaviour
 
         foreach (LanguageButtonManger button in buttons)
         {
-            LanguageButtonManger m = button;
-
-            if (m.name.Equals(lang))
+            if (button.name.Equals(lang))
             {
-                m.ShowSelectFlag(true);
+                button.ShowSelectFlag(true);
             }
             else
             {
-                m.ShowSelectFlag(false);
+                button.ShowSelectFlag(false);
             }
         }
     }

@@ -8,7 +8,7 @@ public class LanguageText : MonoBehaviour
 {
     public string Key;
 
-    private bool flag = true;
+    private bool needsRefresh = true;
 
     void Start()
     {
@@ -21,14 +21,14 @@ public class LanguageText : MonoBehaviour
     public void Refresh()
     {
         // The work is deferred to Update, so repeated refreshes within one frame cost one lookup.
-        flag = true;
+        needsRefresh = true;
     }
 
     void Update()
     {
-        if (flag)
+        if (needsRefresh)
         {
-            flag = false;
+            needsRefresh = false;
             Text l_Text = transform.GetComponent<Text>();
             string text = LanguageManager.Instance.GetText(Key, LanguageManager.Instance.GetLanguage());
             if (!string.IsNullOrEmpty(text))

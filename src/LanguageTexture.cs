@@ -15,7 +15,7 @@ public class LanguageTexture : MonoBehaviour
     [SerializeField]
     public string filePath;
 
-    private bool flag = true;
+    private bool needsRefresh = true;
 
     void Start()
     {
@@ -27,17 +27,17 @@ public class LanguageTexture : MonoBehaviour
 
     public void Refresh()
     {
-        flag = true;
+        needsRefresh = true;
     }
 
     void Update()
     {
-        if (flag)
+        if (needsRefresh)
         {
-            flag = false;
+            needsRefresh = false;
             Image image = transform.GetComponent<Image>();
 
-            if (LanguageManager.Instance.GetLanguage().Equals ("CN"))
+            if (LanguageManager.Instance.GetLanguage().Equals (LanguageManager.LANGUAGE_CHINESE))
             {
                 image.sprite = sprite;
             }

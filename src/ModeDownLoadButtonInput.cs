@@ -26,7 +26,6 @@ public class ModeDownLoadButtonInput : MonoBehaviour
     void Start()
     {
         downloadButton = transform.Find("Button").gameObject;
-        Button b1 = downloadButton.GetComponent<Button>();
         EventTriggerListener.Get(downloadButton).onClick = OnButtonClick;
 
         progressbar = transform.Find("progressbar").gameObject;

@@ -8,10 +8,10 @@ public class ModeSelectInput : MonoBehaviour
         Debug.Log("ModeSelectInput Start()!!!!!!");
 
         // Only active children are included; buttons inactive at Start get no listener.
-        ModeData[] modelData = GetComponentsInChildren<ModeData>();
-        for (int i = 0; i < modelData.Length; i++)
+        ModeData[] modeDatas = GetComponentsInChildren<ModeData>();
+        for (int i = 0; i < modeDatas.Length; i++)
         {
-            GameObject btnObj = modelData[i].gameObject;
+            GameObject btnObj = modeDatas[i].gameObject;
 
             Button btn = btnObj.GetComponent<Button>();
             // btnObj is declared inside the loop, so each listener captures its own button.
@@ -23,13 +23,13 @@ public class ModeSelectInput : MonoBehaviour
 
     void OnClick(GameObject sender)
     {
-        ModeData modelData = sender.GetComponent<ModeData>();
-        if (modelData != null)
+        ModeData modeData = sender.GetComponent<ModeData>();
+        if (modeData != null)
         {
-            Debug.Log("modeData.modeName=" + modelData.modeName);
+            Debug.Log("modeData.modeName=" + modeData.modeName);
             // The coroutine runs on this component, so it stops if this GameObject is deactivated
             // or destroyed.
-            StartCoroutine(GameManager.Instance.SwitchModeAndGenerate(modelData.modeName));
+            StartCoroutine(GameManager.Instance.SwitchModeAndGenerate(modeData.modeName));
         }
         else
         {

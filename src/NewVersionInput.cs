@@ -13,10 +13,10 @@ public class NewVersionInput : MonoBehaviour
     {
         // Buttons are found by the enum names, so the scene objects must be named exactly Yes and
         // No.
-        string[] ss = Enum.GetNames(typeof(ButtonName));
-        for (int i = 0; i < ss.Length; i++)
+        string[] buttonNames = Enum.GetNames(typeof(ButtonName));
+        for (int i = 0; i < buttonNames.Length; i++)
         {
-            GameObject btnObj = GameObject.Find(ss[i]);
+            GameObject btnObj = GameObject.Find(buttonNames[i]);
             EventTriggerListener.Get(btnObj).onClick = OnButtonClick;
         }
 

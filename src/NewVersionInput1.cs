@@ -14,10 +14,10 @@ public class NewVersionInput1 : MonoBehaviour
     }
     void Start()
     {
-        string[] ss = Enum.GetNames(typeof(ButtonName));
-        for (int i = 0; i < ss.Length; i++)
+        string[] buttonNames = Enum.GetNames(typeof(ButtonName));
+        for (int i = 0; i < buttonNames.Length; i++)
         {
-            GameObject btnObj = GameObject.Find(ss[i]);
+            GameObject btnObj = GameObject.Find(buttonNames[i]);
             EventTriggerListener.Get(btnObj).onClick = OnButtonClick;
 
         }
